@@ -1,0 +1,31 @@
+using System.Web;
+
+using BrataRex.Data.Library;
+using BrataRex.Communication.Server.WebService.DAL;
+
+
+namespace BrataRex.Communication.Server.WebService.DAL
+{
+    public class DALFactory
+    {
+        private static MySQL dalSingleton;
+
+        private DALFactory()
+        {
+        }
+
+        /// <summary>
+        /// Only the first call's arguments build the shared object; later calls return that same
+        /// object whatever they pass.
+        /// </summary>
+        public static IDAL GetInstance(string MapPath, string dataDBName, string dataServerHost, int dataPort, string trendDBName, string MelneniaRoot, int ObjectBufferLength)
+        {
+            if (dalSingleton == null)
+            {
+                dalSingleton = new MySQL(MapPath, dataDBName, dataServerHost, dataPort, trendDBName, MelneniaRoot, ObjectBufferLength);
+            }
+
+            return dalSingleton;
+        }
+    }
+}
