@@ -271,7 +271,7 @@ namespace BrataRex.Common.Functions
                         string[] versionFolders = Directory.GetDirectories(testPath);
                         // The natural string sort puts, for example, "10" after "9", so the
                         // reverse loop tries the highest-numbered folder first.
-                        Array.Sort(versionFolders, StringLogicalComparer.Default);
+                        Array.Sort(versionFolders, new StringComparer());
                         for (int i = versionFolders.Length - 1; i > -1; i--)
                         {
                             string testFilePath = versionFolders[i] + "\\" + strippedFileName;

@@ -258,33 +258,33 @@ namespace BrataRex.Data
                     // Works on a clone so that renaming does not change the objects held in al.
                     Group.Group grp = ((Group.Group)al[i]).Clone();
                     Function.GroupType gt = GetGroupType(grp.Id);
-                    grp.Name = grp.Name.Replace("PC", LanguageResourceManager.LM.Text("PC"));
+                    grp.Name = grp.Name.Replace("PC", Common.LanguageResourceManager.LM.Text("PC"));
                     // Names longer than three characters get a colon after the translated PLC
                     // text; a bare "DUC" gets none.
                     if (grp.Name.Length > 3)
                     {
-                        grp.Name = grp.Name.Replace("DUC", LanguageResourceManager.LM.Text("PLC") + ":");
+                        grp.Name = grp.Name.Replace("DUC", Common.LanguageResourceManager.LM.Text("PLC") + ":");
                     }
                     else
                     {
-                        grp.Name = grp.Name.Replace("DUC", LanguageResourceManager.LM.Text("PLC"));
+                        grp.Name = grp.Name.Replace("DUC", Common.LanguageResourceManager.LM.Text("PLC"));
                     }
 
                     if (grp.Name.EndsWith("TIDKANALER"))
                     {
-                        grp.Name = grp.Name.Replace("TIDKANALER", LanguageResourceManager.LM.Text("TIDKANALER"));
+                        grp.Name = grp.Name.Replace("TIDKANALER", Common.LanguageResourceManager.LM.Text("TIDKANALER"));
                     }
                     else if (grp.Name.EndsWith("TIDKANAL"))
                     {
-                        grp.Name = grp.Name.Replace("TIDKANAL", LanguageResourceManager.LM.Text("TIDKANAL"));
+                        grp.Name = grp.Name.Replace("TIDKANAL", Common.LanguageResourceManager.LM.Text("TIDKANAL"));
                     }
                     if( grp.Name.EndsWith("REGULATORER"))
                     {
-                        grp.Name = grp.Name.Replace("REGULATORER", LanguageResourceManager.LM.Text("REGULATORER"));
+                        grp.Name = grp.Name.Replace("REGULATORER", Common.LanguageResourceManager.LM.Text("REGULATORER"));
                     }
                     if (grp.Name.EndsWith("VILLKOR"))
                     {
-                        grp.Name = grp.Name.Replace("VILLKOR", LanguageResourceManager.LM.Text("VILLKOR"));
+                        grp.Name = grp.Name.Replace("VILLKOR", Common.LanguageResourceManager.LM.Text("VILLKOR"));
                     }
 
                     // A CCU with parent "0" is also treated as the main CCU; if several match,
@@ -309,7 +309,7 @@ namespace BrataRex.Data
                         Group.Group dispos = new  BrataRex.Data.Group.Group();
                         dispos.Id = grp.Id + " CCUPLAN";
                         dispos.ParentID = grp.Id;
-                        dispos.Name = grp.Name + " " + LanguageResourceManager.LM.Text("DISPOSITION");
+                        dispos.Name = grp.Name + " " + Common.LanguageResourceManager.LM.Text("DISPOSITION");
                         dispos.PlantID = grp.PlantID;
                         toplist.Add(dispos);
                     }

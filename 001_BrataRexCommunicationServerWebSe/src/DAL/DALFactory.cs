@@ -1,6 +1,5 @@
 using System.Web;
 
-using BrataRex.Data.Library;
 using BrataRex.Communication.Server.WebService.DAL;
 
 

@@ -7,9 +7,7 @@ namespace BrataRex.Communication.Server.WebService.DAL {
     using BrataRex.Data.Group;
     using BrataRex.Data.Object;
     using BrataRex.Data.Calendar;
-    using BrataRex.Data.Object.Curve;
-    using BrataRex.Data.Object.RegulatorData;
-    using BrataRex.Data.Object.TimeSchedule;
+    using static BrataRex.Data.Object.RegulatorData;
 
 
     /// <summary>

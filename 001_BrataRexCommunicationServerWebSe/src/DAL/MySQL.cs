@@ -1,20 +1,15 @@
 using System;
 using System.Data;
-using BrataRex.Communication.Server.WebService.TrendType;
 using System.Collections.Generic;
 using BrataRex.Common.Structures;
 using MySql.Data.MySqlClient;
 using BrataRex.Data.Object;
 using System.Collections.Concurrent;
 using BrataRex.Data.Calendar;
-using WebServiceTrendAndEvent.Data;
 using System.Threading;
 using BrataRex.Data.Group;
-using TrendAndEventHistory;
 
-using BrataRex.Data.Object.Event;
 using BrataRex.Data.Object.Sort;
-using BrataRex.Data.Object.TimeSchedule;
 using BrataRex.Common.Functions;
 using BrataRex.Communication.Server.WebService.FILE;
 using BrataRex.Communication.Server.WebService.MySQL;
@@ -870,9 +865,9 @@ namespace BrataRex.Communication.Server.WebService.DAL
             objList.InitEvent(eventDataSet.Tables[0]);
 
             if (Forward)
-                objList.Sort(new SortObjectList(SortObjectListType.TimeForward));
+                objList.Sort(new SortObjectList(SortObjectListType.EventIDAscending));
             else
-                objList.Sort(new SortObjectList(SortObjectListType.TimeReversed));
+                objList.Sort(new SortObjectList(SortObjectListType.EventIDDescending));
 
             return objList;
         }
@@ -980,6 +975,20 @@ namespace BrataRex.Communication.Server.WebService.DAL
             object[] objarray = objDataSet.Tables[0].Rows[0].ItemArray;
             BrataRex.Data.Object.TimeSchedule.Data data = BrataRex.Data.Object.TimeSchedule.Data.CreateFromXMLString(objarray[2].ToString());
             return data;
+        }
+
+        public BrataRex.Data.Object.Curve.Data GetCurve(string ObjectID)
+        {
+            DataSet objDataSet = GetSemiDataSet(ObjectID);
+            if (objDataSet == null)
+                return null;
+            if (objDataSet.Tables[0].Rows.Count == 0)
+            {
+                this.lastError.SetErrorLog(EnumErrorMessage.TimeScheduleNoData, "GetCurve", ObjectID);
+                return null;
+            }
+            object[] objarray = objDataSet.Tables[0].Rows[0].ItemArray;
+            return BrataRex.Data.Object.Curve.Data.CreateFromXMLString(objarray[2].ToString());
         }
 
         public List<DateSchedule> GetDateSchedule(string ObjectID)

@@ -5,7 +5,6 @@ namespace BrataRex.Communication.Server.WebService.FILE {
     using System.Collections.Generic;
 
     using BrataRex.Common;
-    using BrataRex.Common.Enumerators;
     using BrataRex.Common.Structures;
     using BrataRex.Enumerators;
 

@@ -1,6 +1,5 @@
 using System.Web;
 
-using BrataRex.Data.Library;
 
 namespace BrataRex.Communication.Server.WebService.FILE
 {

@@ -48,32 +48,32 @@ namespace BrataRex.Data.Calendar
             {
                 if (dayType == EnumDayType.StorHelgafton)
                 {
-                    return LanguageResourceManager.LM.Text("Helgafton");
+                    return Common.LanguageResourceManager.LM.Text("Helgafton");
                 }
                 else if (dayType == EnumDayType.Helgdag)
                 {
-                    return LanguageResourceManager.LM.Text("Helgdag");
+                    return Common.LanguageResourceManager.LM.Text("Helgdag");
                 }
                 else if (dayType == EnumDayType.Special1)
                 {
                     if (longText)
-                        return LanguageResourceManager.LM.Text("Specialdag 1");
+                        return Common.LanguageResourceManager.LM.Text("Specialdag 1");
                     else
-                        return LanguageResourceManager.LM.Text("SP1");
+                        return Common.LanguageResourceManager.LM.Text("SP1");
                 }
                 else if (dayType == EnumDayType.Special2)
                 {
                     if (longText)
-                        return LanguageResourceManager.LM.Text("Specialdag 2");
+                        return Common.LanguageResourceManager.LM.Text("Specialdag 2");
                     else
-                        return LanguageResourceManager.LM.Text("SP2");
+                        return Common.LanguageResourceManager.LM.Text("SP2");
                 }
                 else if (dayType == EnumDayType.Special3)
                 {
                     if (longText)
-                        return LanguageResourceManager.LM.Text("Specialdag 3");
+                        return Common.LanguageResourceManager.LM.Text("Specialdag 3");
                     else
-                        return LanguageResourceManager.LM.Text("SP3");
+                        return Common.LanguageResourceManager.LM.Text("SP3");
                 }
                 else
                 {

@@ -83,7 +83,7 @@ namespace BrataRex.Data.Object
             XmlNode calibrationOffset = root.LastChild;
             if (calibrationOffset != null && calibrationOffset.Name == "CALIBRATION" && calibrationOffset.Attributes != null && calibrationOffset.Attributes.Count > 0 && calibrationOffset.Attributes.Item(0).Name == "OFFSET")
             {
-                CalibrationOffset = calibrationOffset.Attributes.Item(0).Value.StringToDouble();
+                CalibrationOffset = Functions.StringToDouble(calibrationOffset.Attributes.Item(0).Value);
             }
 
             AIAlarmLimit ai = new AIAlarmLimit();
@@ -213,11 +213,11 @@ namespace BrataRex.Data.Object
         /// Applies live data only when the object ID matches. The offset is always overwritten, and
         /// becomes 0 when the status is empty or unreadable.
         /// </summary>
-        public override bool InitDynamic(Atlas.Managers.DynamicList.Dynamic dyn)
+        public override bool InitDynamic(DynamicList.Dynamic dyn)
         {
             if (ObjectID != dyn.ObjectID) return false;
             ManualPosition = dyn.Manuel;
-            CurrentValue = dyn.CurrenValue.StringToDouble(); ;
+            CurrentValue = Functions.StringToDouble(dyn.CurrenValue); ;
 
             // Set alerm & ack activate
             double crOffset = 0;
@@ -1004,10 +1004,10 @@ namespace BrataRex.Data.Object
                         Unit = value;
                         break;
                     case "MIN":
-                        MinLimit = value.StringToDouble();
+                        MinLimit = Functions.StringToDouble(value);
                         break;
                     case "MAX":
-                        MaxLimit = value.StringToDouble();
+                        MaxLimit = Functions.StringToDouble(value);
                         break;
                     case "NODEC":
                         NumberOfDecimal = Convert.ToInt32(value);

@@ -9,7 +9,7 @@ using BrataRex.Common.Structures;
 using BrataRex.Common.LanguageResourceManager;
 
 using BrataRex.Data.Enumerators;
-using BrataRex.Data.Object.DynamicList;
+using static BrataRex.Data.Object.DynamicList;
 
 
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using System.Xml;
-using BrataRex.Common.Message;
 using BrataRex.Enumerators;
 
 namespace BrataRex.Data.Object

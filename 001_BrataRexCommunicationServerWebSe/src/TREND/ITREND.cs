@@ -1,0 +1,9 @@
+namespace BrataRex.TrendAndEventHistory
+{
+    /// <summary>
+    /// The trend and event history part.
+    /// </summary>
+    public interface ITREND
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace BrataRex.Common
+{
+    public class LCToolStripMenuItem : ToolStripMenuItem
+    {
+    }
+}
