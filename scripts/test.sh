@@ -1,14 +1,17 @@
 #!/usr/bin/env bash
-# Installs what is missing, builds all parts and runs the tests.
+# Installs what is missing, builds all parts, starts the service with its databases, runs the
+# tests (under Xvfb, for the Windows Forms parts) and stops the service again.
 set -e
 . "$(dirname "$0")/env.sh"
-bash "$ROOT/scripts/install.sh"
-cd "$ROOT"
-dotnet build BrataRex.slnx -v q -nologo
+bash "$ROOT/scripts/start.sh"
+trap 'bash "$ROOT/scripts/stop.sh" >/dev/null 2>&1' EXIT
+build_winpath
 set +e
-dotnet test BrataRex.slnx --no-build -nologo 2>&1 | tee "$RUN/test.log"
+BRATAREX_URL="http://127.0.0.1:$WEB_PORT/CommunicationServer.asmx" BRATAREX_RUN="$RUN" LD_PRELOAD="$WINPATH" \
+    xvfb-run -a dotnet test "$ROOT/BrataRex.slnx" --no-build -nologo 2>&1 | tee "$RUN/test.log"
 rc=${PIPESTATUS[0]}
-set -e
+bash "$ROOT/scripts/stop.sh" >/dev/null 2>&1
+trap - EXIT
 passed=$(grep -oP 'Passed:\s+\K[0-9]+' "$RUN/test.log" | tail -1)
 failed=$(grep -oP 'Failed:\s+\K[0-9]+' "$RUN/test.log" | tail -1)
 echo "${passed:-0} passed, ${failed:-0} failed"

@@ -1,0 +1,1 @@
+<%@ Application Inherits="BrataRex.Communication.Server.WebService.Global" Language="C#" %>
