@@ -687,12 +687,11 @@ namespace BrataRex.Common.Functions
                 }
 
                 TextReader T = new StreamReader(pathname, Encoding.Default);
-                // The slice ends after "MELNENIA.GFD" plus the following backslash: the index plus
-                // 11 is the last letter, and Substring's length also takes in the next character.
-                // A path without that folder gives index -1 + 11 = 10, so it cuts the first ten
+                // The slice ends after "MELNENIA.GFD" (12 letters) plus the following backslash.
+                // A path without that folder gives index -1 + 13 = 12, so it cuts the first twelve
                 // characters.
                 int i1 = pathname.ToUpper().IndexOf("MELNENIA.GFD");
-                i1 += 11;
+                i1 += 13;
                 string generalGFDPath = pathname.Substring(0, i1);
 
                 string X = T.ReadToEnd();
