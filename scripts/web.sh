@@ -36,7 +36,7 @@ http {
 CONF
     . "$ROOT/scripts/userdb.sh" >/dev/null
     build_winpath
-    (cd "$RUN" && exec env ODBCSYSINI="$ODBCSYSINI" LD_PRELOAD="$WINPATH" fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN/fastcgi.log" 2>&1 < /dev/null) &
+    (cd "$RUN" && exec env ODBCSYSINI="$ODBCSYSINI" LD_PRELOAD="$WINPATH" MONO_IOMAP=all fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN/fastcgi.log" 2>&1 < /dev/null) &
     echo $! > "$RUN/fastcgi.pid"
     nginx -c "$RUN/nginx/nginx.conf"
     for i in $(seq 1 60); do
