@@ -5,6 +5,7 @@ set -e
 . "$(dirname "$0")/env.sh"
 case "$1" in
 start)
+    bash "$0" stop
     # The sample Melnenia root, fresh on every start, and the registry value Global reads.
     rm -rf "$RUN/PLANT"
     cp -a "$WEBROOT/sample/PLANT" "$RUN/PLANT"

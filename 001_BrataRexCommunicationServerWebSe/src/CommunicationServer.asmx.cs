@@ -31,13 +31,14 @@ namespace BrataRex.Communication.Server.WebService
         private IUSER user;
         private IEDIT edit;
         private ITREND trend;
+        private string melneniaRoot;
 
         public CommunicationServer()
         {
             WSSettings settings = WSSettings.Create(Server.MapPath(SettingsFile));
             if (settings == null)
                 throw new InvalidOperationException(SettingsFile + " is missing or invalid");
-            string melneniaRoot = settings.MelneniaRoot;
+            melneniaRoot = settings.MelneniaRoot;
             if (String.IsNullOrEmpty(melneniaRoot))
                 melneniaRoot = WSSettings.GetMelneniaRoot();
             dal = DALFactory.GetInstance(Server.MapPath(""), settings.DataDBName, settings.DataServerHost, settings.DataPort, settings.TrendDBName, melneniaRoot, settings.ObjectBufferLength);
@@ -294,7 +295,7 @@ namespace BrataRex.Communication.Server.WebService
         public byte[] GetFileCompressed(string FilePath)
         {
             CheckLogOn();
-            return LCFile.GetFileCompressed(FilePath.Replace("%MelneniaRoot%", WSSettings.Create(Server.MapPath(SettingsFile)).MelneniaRoot));
+            return LCFile.GetFileCompressed(FilePath.Replace("%MelneniaRoot%", melneniaRoot));
         }
 
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]

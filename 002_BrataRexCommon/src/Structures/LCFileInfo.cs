@@ -22,7 +22,7 @@ namespace BrataRex.Common.Structures
         /// </summary>
         public static List<LCFileInfo> GetGFDFileList(string melneniaRoot)
         {
-            return GetFileList(melneniaRoot, @"\MELNENIA.GFD", "*");
+            return GetFileList(melneniaRoot, @"\MELNENIA.GFD", "");
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace BrataRex.Common.Structures
         /// </summary>
         public static List<LCFileInfo> GetGFDFileList(string melneniaRoot, string groupID)
         {
-            return GetFileList(melneniaRoot, @"\MELNENIA.GFD\ATLANTIS\PICTURE " + groupID, "*");
+            return GetFileList(melneniaRoot, @"\MELNENIA.GFD\ATLANTIS\PICTURE " + groupID, "");
         }
 
         /// <summary>
@@ -38,18 +38,24 @@ namespace BrataRex.Common.Structures
         /// </summary>
         public static List<LCFileInfo> GetGFDZIPFileList(string melneniaRoot)
         {
-            return GetFileList(melneniaRoot, @"\MELNENIA.GFD", "*.zip");
+            return GetFileList(melneniaRoot, @"\MELNENIA.GFD", ".zip");
         }
 
-        private static List<LCFileInfo> GetFileList(string melneniaRoot, string folder, string searchPattern)
+        /// <summary>
+        /// The files under the folder whose names end with extension, in any case, as Windows
+        /// matches them.
+        /// </summary>
+        private static List<LCFileInfo> GetFileList(string melneniaRoot, string folder, string extension)
         {
             DirectoryInfo root = new DirectoryInfo(melneniaRoot);
             DirectoryInfo directory = new DirectoryInfo(melneniaRoot + folder);
             if (!directory.Exists)
                 return null;
             List<LCFileInfo> list = new List<LCFileInfo>();
-            foreach (FileInfo file in directory.GetFiles(searchPattern, SearchOption.AllDirectories))
+            foreach (FileInfo file in directory.GetFiles("*", SearchOption.AllDirectories))
             {
+                if (!file.Name.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+                    continue;
                 LCFileInfo info = new LCFileInfo();
                 info.FileName = "\\" + file.FullName.Substring(root.FullName.TrimEnd('/', '\\').Length + 1).Replace('/', '\\');
                 info.FileTime = file.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss");
