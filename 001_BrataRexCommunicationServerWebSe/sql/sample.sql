@@ -1,6 +1,6 @@
 -- Sample plant for tests and tries; load after schema.sql.
 -- Two controllers (1: LS920 ventilation, 2: Avalon heating), three groups in areas A, B, C,
--- ten objects, their live values, statistics, calendar 2026, program data and events 2026.
+-- eleven objects, their live values, statistics, calendar 2026, program data and events 2026.
 SET NAMES utf8mb4;
 USE bratarex_data;
 
@@ -78,7 +78,8 @@ INSERT INTO statdata (ObjectID, PlantID, Name, ObjecttypeID, ParentID, Adress, S
 INSERT INTO statdata (ObjectID, PlantID, Name, ObjecttypeID, ParentID, Adress, SortNo, LedNo,
                       Text1, Text2) VALUES
   (301, 1, 'TK1 Ventilation LB01', 11, 3, 'LS920 001', 1, 0, '1', '1'),
-  (302, 1, 'TK1 Värme VS01', 11, 3, 'AVALON 002', 2, 0, '2', '1');
+  (302, 1, 'TK1 Värme VS01', 11, 3, 'AVALON 002', 2, 0, '2', '1'),
+  (303, 1, 'TK2 Ventilation LB01 natt', 11, 3, 'LS920 001', 3, 0, '1', '2');
 
 -- One live row per object (ObjectList.InitDynamic pairs them by position when the counts match).
 INSERT INTO dyntable (ObjectID, PlantID, CurrentValue, ValueTime, Manual, Alarm, Ack, ErrCode, Status) VALUES
@@ -92,7 +93,8 @@ INSERT INTO dyntable (ObjectID, PlantID, CurrentValue, ValueTime, Manual, Alarm,
   (203, 1, '0', '2026-03-10 12:00:00', 0, 0, 0, 0, ''),
   (204, 1, '45.0', '2026-03-10 12:00:00', 0, 0, 0, 0, ''),
   (301, 1, '1', '2026-03-10 12:00:00', 0, 0, 0, 0, ''),
-  (302, 1, '0', '2026-03-10 12:00:00', 1, 0, 0, 0, '');
+  (302, 1, '0', '2026-03-10 12:00:00', 1, 0, 0, 0, ''),
+  (303, 1, '0', '2026-03-10 12:00:00', 0, 0, 0, 0, '');
 
 -- Times as 'yyyy-MM-dd HH:mm:ss' text or '' (unset); run times in seconds.
 INSERT INTO statistics (ObjectID, TimeAlarm, TimeNormal, TimeOn, TimeOff, TimeReset,

@@ -218,8 +218,8 @@ namespace BrataRex.Communication.Server.WebService.DAL
             catch (Exception)
             {
                 connectionPool.Release(connection);
-                objList.LastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetStaticInfo", strSQL);
-                return objList;
+                this.lastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetStaticInfo", strSQL);
+                return null;
             }
             objList.Init(objDataSet.Tables[0]);
             return objList;
@@ -367,8 +367,8 @@ namespace BrataRex.Communication.Server.WebService.DAL
             catch (Exception)
             {
                 connectionPool.Release(connection);
-                objList.LastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetDynamicInfo", strSQL);
-                return objList;
+                this.lastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetDynamicInfo", strSQL);
+                return null;
             }
 
             objList.Init(objDataSet.Tables[0]);
@@ -753,8 +753,8 @@ namespace BrataRex.Communication.Server.WebService.DAL
             int limitValue;
             if (!int.TryParse(MaxReturn, out limitValue) || limitValue < 0)
             {
-                objList.LastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetEventList", MaxReturn);
-                return objList;
+                this.lastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetEventList", MaxReturn);
+                return null;
             }
             string limitText = limitValue.ToString();
             wSQL = wSQL.Replace("{id}", fromValue);
@@ -806,8 +806,8 @@ namespace BrataRex.Communication.Server.WebService.DAL
             catch (Exception)
             {
                 connectionPool.Release(connection);
-                objList.LastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetEventListStatic", strSQL);
-                return objList;
+                this.lastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetEventListStatic", strSQL);
+                return null;
             }
 
             objList.Init(staticDataSet.Tables[0]);
@@ -859,8 +859,8 @@ namespace BrataRex.Communication.Server.WebService.DAL
             catch (Exception)
             {
                 connectionPool.Release(connection);
-                objList.LastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetEventList", strSQL);
-                return objList;
+                this.lastError.SetErrorLog(EnumErrorMessage.ObjectQuery, "GetEventList", strSQL);
+                return null;
             }
             objList.InitEvent(eventDataSet.Tables[0]);
 
