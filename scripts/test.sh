@@ -7,7 +7,7 @@ bash "$ROOT/scripts/start.sh"
 trap 'bash "$ROOT/scripts/stop.sh" >/dev/null 2>&1' EXIT
 build_winpath
 set +e
-BRATAREX_URL="http://127.0.0.1:$WEB_PORT/CommunicationServer.asmx" BRATAREX_RUN="$RUN" LD_PRELOAD="$WINPATH" \
+BRATAREX_URL="http://127.0.0.1:$WEB_PORT/CommunicationServer.asmx" BRATAREX_RUN="$RUN" ODBCSYSINI="$RUN/odbc" LD_PRELOAD="$WINPATH" \
     xvfb-run -a dotnet test "$ROOT/BrataRex.slnx" --no-build -nologo 2>&1 | tee "$RUN/test.log"
 rc=${PIPESTATUS[0]}
 bash "$ROOT/scripts/stop.sh" >/dev/null 2>&1

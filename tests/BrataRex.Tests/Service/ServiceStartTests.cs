@@ -6,6 +6,7 @@ using Xunit;
 
 namespace BrataRex.Tests.Service
 {
+    [Collection("Service")]
     public class ServiceStartTests
     {
         [Fact]
