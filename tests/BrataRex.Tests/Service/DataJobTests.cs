@@ -10,6 +10,7 @@ using Xunit;
 namespace BrataRex.Tests.Service
 {
     /// <summary>The data jobs (W4 to W14) through the running service on the sample plant.</summary>
+    [Collection("Service")]
     public class DataJobTests
     {
         static int DbPort

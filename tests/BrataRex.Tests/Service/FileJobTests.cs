@@ -11,6 +11,7 @@ using Xunit;
 
 namespace BrataRex.Tests.Service
 {
+    [Collection("Service")]
     public class FileJobTests
     {
         static string Root(params string[] names)
