@@ -114,9 +114,11 @@ static char *fix_delete(const SQLCHAR *sql, SQLINTEGER len)
     return NULL;
 }
 
-SQLRETURN SQL_API SQLPrepare(SQLHSTMT stmt, SQLCHAR *sql, SQLINTEGER len)
+/* Calls the real driver's SQLPrepare or SQLExecDirect (name) with the statement, fixed when
+ * it is an Access DELETE * FROM. */
+static SQLRETURN call_fixed(const char *name, SQLHSTMT stmt, SQLCHAR *sql, SQLINTEGER len)
 {
-    SQLRETURN (*f)(SQLHSTMT, SQLCHAR *, SQLINTEGER) = real("SQLPrepare");
+    SQLRETURN (*f)(SQLHSTMT, SQLCHAR *, SQLINTEGER) = real(name);
     if (!f)
         return SQL_ERROR;
     char *fixed = fix_delete(sql, len);
@@ -127,15 +129,12 @@ SQLRETURN SQL_API SQLPrepare(SQLHSTMT stmt, SQLCHAR *sql, SQLINTEGER len)
     return rc;
 }
 
+SQLRETURN SQL_API SQLPrepare(SQLHSTMT stmt, SQLCHAR *sql, SQLINTEGER len)
+{
+    return call_fixed("SQLPrepare", stmt, sql, len);
+}
+
 SQLRETURN SQL_API SQLExecDirect(SQLHSTMT stmt, SQLCHAR *sql, SQLINTEGER len)
 {
-    SQLRETURN (*f)(SQLHSTMT, SQLCHAR *, SQLINTEGER) = real("SQLExecDirect");
-    if (!f)
-        return SQL_ERROR;
-    char *fixed = fix_delete(sql, len);
-    if (!fixed)
-        return f(stmt, sql, len);
-    SQLRETURN rc = f(stmt, (SQLCHAR *)fixed, SQL_NTS);
-    free(fixed);
-    return rc;
+    return call_fixed("SQLExecDirect", stmt, sql, len);
 }
