@@ -26,14 +26,26 @@ namespace BrataRex.Communication.Server.WebService
 
         public AuthenticationHeader Authentication;
 
-        private IDAL dal;
-        private LCFile file;
-        private IUSER user;
-        private IEDIT edit;
-        private ITREND trend;
-        private string melneniaRoot;
+        // The host makes a service object per request; the parts are made once, from the settings
+        // of the first.
+        private static readonly object startLock = new object();
+        private static IDAL dal;
+        private static LCFile file;
+        private static IUSER user;
+        private static IEDIT edit;
+        private static ITREND trend;
+        private static string melneniaRoot;
 
         public CommunicationServer()
+        {
+            lock (startLock)
+            {
+                if (dal == null)
+                    Start();
+            }
+        }
+
+        private void Start()
         {
             WSSettings settings = WSSettings.Create(Server.MapPath(SettingsFile));
             if (settings == null)
@@ -41,24 +53,21 @@ namespace BrataRex.Communication.Server.WebService
             melneniaRoot = settings.MelneniaRoot;
             if (String.IsNullOrEmpty(melneniaRoot))
                 melneniaRoot = WSSettings.GetMelneniaRoot();
-            dal = DALFactory.GetInstance(Server.MapPath(""), settings.DataDBName, settings.DataServerHost, settings.DataPort, settings.TrendDBName, melneniaRoot, settings.ObjectBufferLength);
             file = FILEFactory.GetInstance(melneniaRoot);
             user = USERFactory.GetInstance(settings.UserDBPath);
             edit = EDITFactory.GetInstance(settings.UserDBPath);
             trend = TRENDFactory.GetInstance(settings.TrendDBName, settings.TrendServerHost, settings.TrendPort, settings.TrendYearTable);
+            // Last, as it marks the start done.
+            dal = DALFactory.GetInstance(Server.MapPath(""), settings.DataDBName, settings.DataServerHost, settings.DataPort, settings.TrendDBName, melneniaRoot, settings.ObjectBufferLength);
         }
 
-        private UserInformation LogOnUser()
+        /// <summary>
+        /// The user of the header, or a SOAP fault with the user part's error.
+        /// </summary>
+        private UserInformation CheckLogOn()
         {
-            if (Authentication == null)
-                return null;
-            return user.LogOn(Authentication.UserName, Authentication.Password);
-        }
-
-        private void CheckLogOn()
-        {
-            if (LogOnUser() == null)
-                throw Failure(user.LastError());
+            UserInformation ui = Authentication == null ? null : user.LogOn(Authentication.UserName, Authentication.Password);
+            return Answer(ui, user.LastError());
         }
 
         private static SoapException Failure(ProgramLog error)
@@ -84,7 +93,7 @@ namespace BrataRex.Communication.Server.WebService
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public UserInformation LogOn()
         {
-            return Answer(LogOnUser(), user.LastError());
+            return CheckLogOn();
         }
 
         // W3
@@ -187,9 +196,7 @@ namespace BrataRex.Communication.Server.WebService
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetEventList(string Where, string Year, string From, string MaxReturn, bool Forward)
         {
-            UserInformation ui = LogOnUser();
-            if (ui == null)
-                throw Failure(user.LastError());
+            UserInformation ui = CheckLogOn();
             ObjectList list = dal.GetEventList(ui, Where, Year, From, MaxReturn, Forward);
             return list == null ? dal.LastError().GetXMLString() : list.ToXMLString();
         }
@@ -206,9 +213,7 @@ namespace BrataRex.Communication.Server.WebService
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetDateSchedule(string ObjectID)
         {
-            UserInformation ui = LogOnUser();
-            if (ui == null)
-                throw Failure(user.LastError());
+            UserInformation ui = CheckLogOn();
             List<DateSchedule> data = dal.GetDateSchedule(ObjectID);
             return data == null ? dal.LastError().GetXMLString() : DateSchedule.GetXMLString(data, ui.UserID);
         }
