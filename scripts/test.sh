@@ -5,7 +5,6 @@ set -e
 . "$(dirname "$0")/env.sh"
 bash "$ROOT/scripts/start.sh"
 trap 'bash "$ROOT/scripts/stop.sh" >/dev/null 2>&1' EXIT
-build_winpath
 set +e
 BRATAREX_URL="http://127.0.0.1:$WEB_PORT/CommunicationServer.asmx" BRATAREX_RUN="$RUN" BRATAREX_DB_PORT="$DB_PORT" ODBCSYSINI="$RUN/odbc" \
     LD_PRELOAD="$WINPATH" MONO_IOMAP=all xvfb-run -a dotnet test "$ROOT/BrataRex.slnx" --no-build -nologo 2>&1 | tee "$RUN/test.log"
