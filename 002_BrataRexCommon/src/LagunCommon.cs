@@ -154,11 +154,17 @@ namespace BrataRex.Common.Functions
         {
             String decimalSeparator = currentCulture.NumberFormat.NumberDecimalSeparator;
             float returnFloat = defaultValue;
-            // A string that already holds the culture's separator is converted directly, and a
-            // failure here is not caught.
+            // A string that already holds the culture's separator is converted directly; if that
+            // fails, defaultValue is returned.
             if (str.Contains(decimalSeparator))
             {
-                returnFloat = Convert.ToSingle(str);
+                try
+                {
+                    returnFloat = Convert.ToSingle(str);
+                }
+                catch (Exception)
+                {
+                }
             }
             else
             {
@@ -281,14 +287,14 @@ namespace BrataRex.Common.Functions
                                 {
                                     System.IO.Directory.CreateDirectory(f.DirectoryName);
                                     File.Copy(testFilePath, f.FullName, true);
+                                    // The "fetched" status is returned only when the copy has
+                                    // succeeded.
+                                    return LM.Text("Hämtat fil"); // Statusmeddelande
                                 }
                                 catch (Exception)
                                 {
-                                    // Ingen statusmeddelande..
+                                    // Ingen statusmeddelande.. an older folder is tried next
                                 }
-                                // The "fetched" status is returned even when the copy inside the
-                                // try has failed.
-                                return LM.Text("Hämtat fil"); // Statusmeddelande
                             }
                         }
                     }
@@ -300,13 +306,14 @@ namespace BrataRex.Common.Functions
 
         public static List<string> GetFilesFromXmlFile(string symbAddPath, string filePath)
         {
-            // The reader is opened before the trend-group check, and it is not closed when that
-            // check returns null.
+            // The reader is opened before the trend-group check, and it is closed when that check
+            // returns null.
             TextReader T = new StreamReader(filePath, Encoding.Default);
 
             // Hämtar inte filer från en trendGroup
             if (filePath.ToUpper().Contains("TRENDGROUPLIST"))
             {
+                T.Close();
                 return null;
             }
 
@@ -351,6 +358,7 @@ namespace BrataRex.Common.Functions
             // Hämtar inte filer från en trendGroup
             if (filePath.ToUpper().Contains("TRENDGROUPLIST"))
             {
+                T.Close();
                 return null;
             }
 

@@ -44,7 +44,7 @@ namespace BrataRex.Common.Functions
             fileList.Add(file);
 
             // Om det finns fler framebilder för en symbol lägg till dessa i samma fil ex Symb00010.bmp, Symb00010Frame0.bmp
-            if (file.FileName.Contains("Frame"))
+            if (file.FileName.Substring(file.FileName.LastIndexOf('\\') + 1).Contains("Frame"))
             {
                 try
                 {

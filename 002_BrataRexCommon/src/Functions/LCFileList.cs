@@ -30,7 +30,7 @@ namespace BrataRex.Common.Functions
         /// <summary>
         /// This works like Functions.GetFilesFromXmlFile, but it tags FILENAME entries as Symbol
         /// and the found documents as Document. For a trend-group path it returns null, with the
-        /// reader left open.
+        /// reader closed.
         /// </summary>
         public static List<LCFileList> GetFilesFromXmlFile(string symbAddPath, string larmiaroot, string filePath)
         {
@@ -39,6 +39,7 @@ namespace BrataRex.Common.Functions
             // Hämtar inte filer från en trendGroup
             if (filePath.ToUpper().Contains("TRENDGROUPLIST"))
             {
+                T.Close();
                 return null;
             }
 

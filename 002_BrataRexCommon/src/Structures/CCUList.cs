@@ -175,7 +175,7 @@ namespace BrataRex.Common.Structures
 
             XmlNodeList nodeCCUList = nodeRoot.ChildNodes;
 	        ccuList = new CCUList();
-            // One item is filled per CCU element; Add copies its fields into a new CCUItem, so
+            // A new item is filled per CCU element; Add copies its fields into a new CCUItem, so
             // list entries never share this object.
             BrataRex.Common.Structures.CCUList.CCUItem ccuItem = new CCUItem();
 	        string Name, Value;
@@ -190,6 +190,7 @@ namespace BrataRex.Common.Structures
 		        if (nodeCCU.Name != "CCU")
 			        return ccuList;
         		
+		        ccuItem = new CCUItem();
 		        if (nodeCCU.Attributes != null)
 		        {
 			        XmlAttributeCollection anodeAttr = nodeCCU.Attributes;
@@ -204,9 +205,8 @@ namespace BrataRex.Common.Structures
 				        switch (Name)
 				        {
 					        case "CCUID":
-						        // Convert.ToInt32 limits IDs to the int range even though CCUID is
-						        // a long; non-numeric text throws FormatException.
-						        ccuItem.CCUID = Convert.ToInt32(Value);
+						        // Non-numeric text throws FormatException.
+						        ccuItem.CCUID = Convert.ToInt64(Value);
 						        break;
 					        case "DESCRIPTION":
 						        ccuItem.Description = Value;

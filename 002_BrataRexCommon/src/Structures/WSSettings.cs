@@ -49,9 +49,8 @@ namespace BrataRex.Common.Structures
             try
             {
 
-                // The whole content of Avalon.ini in the system folder is taken as the folder
-                // holding the Avalon.ini that is parsed below.
-                avalonPath = System.IO.File.ReadAllText(System.Environment.SystemDirectory + "\\Avalon.ini");
+                // Avalon.ini is read from the system folder.
+                avalonPath = System.Environment.SystemDirectory;
                 string[] readText = System.IO.File.ReadAllLines(avalonPath + "\\Avalon.ini");
                 foreach (string sLine in readText)
                 {
@@ -241,11 +240,13 @@ namespace BrataRex.Common.Structures
             // it.
             try
             {
-                System.IO.Stream stream = new System.IO.FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-                XmlSerializer serializer = new XmlSerializer(typeof(WSSettings));
-                WSSettings settings = (WSSettings)serializer.Deserialize(stream);
-                stream.Close();
-                return settings;
+                using (System.IO.Stream stream = new System.IO.FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(WSSettings));
+                    WSSettings settings = (WSSettings)serializer.Deserialize(stream);
+                    stream.Close();
+                    return settings;
+                }
             }
             catch
             {
@@ -256,12 +257,14 @@ namespace BrataRex.Common.Structures
         // Spara xml fil
         public bool Save(string filename)
         {
-            // FileMode.Create truncates an existing file. Errors propagate, so the true result
-            // only means no exception occurred.
-            System.IO.Stream stream = new FileStream(filename, FileMode.Create);
-            XmlSerializer serializer = new XmlSerializer(typeof(WSSettings));
-            serializer.Serialize(stream, this);
-            stream.Close();
+            // FileMode.Create truncates an existing file. Errors propagate, with the file closed,
+            // so the true result only means no exception occurred.
+            using (System.IO.Stream stream = new FileStream(filename, FileMode.Create))
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(WSSettings));
+                serializer.Serialize(stream, this);
+                stream.Close();
+            }
             return true;
         }
         

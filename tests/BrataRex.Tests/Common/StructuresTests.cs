@@ -146,21 +146,31 @@ namespace BrataRex.Tests.Common
         }
 
         // Mono keeps HKEY_LOCAL_MACHINE in /etc/mono/registry; the value there is put back after.
-        // Avalon.ini is not tried: Mono's Environment.SystemDirectory is "", so no system folder.
+        // With no root there, Avalon.ini in the system folder (Mono's Environment.SystemDirectory
+        // is "", so the file system's root) names it.
         [Fact]
         public void MelneniaRootFromRegistry()
         {
             object before = Registry.GetValue(LCServerKey, "MelneniaRoot", null);
+            string ini = Environment.SystemDirectory + "/Avalon.ini";
+            string iniBefore = File.Exists(ini) ? File.ReadAllText(ini) : null;
             try
             {
                 WSSettings.WriteMelneniaRootToRegistry("/REGROOT");
                 Assert.Equal("/REGROOT", WSSettings.GetMelneniaRootFromRegistry());
                 Assert.Equal("/REGROOT", WSSettings.GetMelneniaRoot());
                 WSSettings.WriteMelneniaRootToRegistry("");
+                File.Delete(ini);
                 Assert.Equal("", WSSettings.GetMelneniaRoot());
+                File.WriteAllText(ini, "[Avalon]\r\nLARMIAROOT=/INIROOT\r\n");
+                Assert.Equal("/INIROOT", WSSettings.GetMelneniaRoot());
             }
             finally
             {
+                if (iniBefore != null)
+                    File.WriteAllText(ini, iniBefore);
+                else
+                    File.Delete(ini);
                 if (before != null)
                     Registry.SetValue(LCServerKey, "MelneniaRoot", before);
                 else
