@@ -51,7 +51,7 @@ namespace BrataRex.Data.Group
 			StringReader stream = new StringReader(XMLString);
 			xmlDoc.Load(stream);
 
-			XmlNode Node = xmlDoc.FirstChild;
+			XmlNode Node = xmlDoc.DocumentElement;
 			if (Node.NodeType != XmlNodeType.Element)
 				return false;
 			

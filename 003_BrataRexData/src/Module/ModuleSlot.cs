@@ -35,7 +35,7 @@ namespace BrataRex.Data.Module
                 doc.XmlResolver = null;
                 StringReader sr = new StringReader(XML);
                 doc.Load(sr);
-                XmlNode n = doc.FirstChild;
+                XmlNode n = doc.DocumentElement;
                 if (n.NodeType != XmlNodeType.Element)
                     return null;
                 if (n.Name != "MODULESYSTEM")

@@ -65,7 +65,14 @@ namespace BrataRex.Data.Object
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             StringReader reader = new StringReader(szAlarmStatus);
-            xmlDoc.Load(reader);
+            try
+            {
+                xmlDoc.Load(reader);
+            }
+            catch (XmlException)
+            {
+                return null;
+            }
 
             XmlNode root = xmlDoc.FirstChild;
             if (root.Name != "STATUS")
@@ -273,7 +280,7 @@ namespace BrataRex.Data.Object
                 else if (prefix.EndsWith("B")) { idx = 1; }
                 else if (prefix.EndsWith("C")) { idx = 2; }
 
-                if (AlarmLimits[idx].AlarmActivate)
+                if (idx < AlarmLimits.Count && AlarmLimits[idx].AlarmActivate)
                     rectanglePosition = true;
                 else
                     rectanglePosition = false;
@@ -287,7 +294,7 @@ namespace BrataRex.Data.Object
                 else if (prefix.EndsWith("E")) { idx = 1; }
                 else if (prefix.EndsWith("F")) { idx = 2; }
 
-                if (!AlarmLimits[idx].AcknowledgeActivate)
+                if (idx < AlarmLimits.Count && !AlarmLimits[idx].AcknowledgeActivate)
                     rectanglePosition = true;
                 else
                     rectanglePosition = false;
@@ -301,7 +308,7 @@ namespace BrataRex.Data.Object
                 else if (prefix.EndsWith("H")) { idx = 1; }
                 else if (prefix.EndsWith("I")) { idx = 2; }
 
-                if (!AlarmLimits[idx].AcknowledgeActivate && AlarmLimits[idx].AlarmActivate)
+                if (idx < AlarmLimits.Count && !AlarmLimits[idx].AcknowledgeActivate && AlarmLimits[idx].AlarmActivate)
                     rectanglePosition = true;
                 else
                     rectanglePosition = false;
@@ -315,7 +322,7 @@ namespace BrataRex.Data.Object
                 else if (prefix.EndsWith("K")) { idx = 1; }
                 else if (prefix.EndsWith("L")) { idx = 2; }
 
-                if (!AlarmLimits[idx].AcknowledgeActivate || AlarmLimits[idx].AlarmActivate)
+                if (idx < AlarmLimits.Count && (!AlarmLimits[idx].AcknowledgeActivate || AlarmLimits[idx].AlarmActivate))
                     rectanglePosition = true;
                 else
                     rectanglePosition = false;
@@ -330,7 +337,7 @@ namespace BrataRex.Data.Object
                 else if (prefix.EndsWith("O")) { idx = 2; }
 
                 double dValue;
-                if ((AlarmLimits[idx] != null) && double.TryParse(AlarmLimits[idx].Limit, out dValue))
+                if (idx < AlarmLimits.Count && (AlarmLimits[idx] != null) && double.TryParse(AlarmLimits[idx].Limit, out dValue))
                 {
                     if (boolStatus)
                     {

@@ -158,9 +158,8 @@ namespace BrataRex.Data.Object
 					else
 					{
 						object str = propertyInfo.GetValue(this, null);
-						// A property value of null throws here. The catch then makes the whole
-						// method return null.
-						list.Add(str.ToString());
+						// A property value of null gives an empty entry.
+						list.Add(str == null ? "" : str.ToString());
 					}
 				}
 				catch (Exception)

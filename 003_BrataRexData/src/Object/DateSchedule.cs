@@ -277,10 +277,12 @@ namespace BrataRex.Data.Object
         #region overrides
         /// <summary>
         /// Compares field by field. Equals and GetHashCode stay reference-based, so == and Equals
-        /// can give different answers. A null operand throws NullReferenceException.
+        /// can give different answers. A null operand equals only null.
         /// </summary>
         public static bool operator ==(DateSchedule Data1, DateSchedule Data2)
         {
+            if (ReferenceEquals(Data1, null) || ReferenceEquals(Data2, null))
+                return ReferenceEquals(Data1, Data2);
             return Data1.StartDate == Data2.StartDate && Data1.StopDate == Data2.StopDate && Data1.OutPutValue == Data2.OutPutValue && Data1.TimeSchedule == Data2.TimeSchedule;
         }
 
@@ -316,13 +318,15 @@ namespace BrataRex.Data.Object
                 return false;
             }
             bool identical;
+            bool[] matched = new bool[Data2.Count];
             for (int i = 0; i < Data1.Count; i++)
             {
                 identical = false;
                 for (int j = 0; j < Data1.Count; j++)
                 {
-                    if (Data1[i] == Data2[j])
+                    if (!matched[j] && Data1[i] == Data2[j])
                     {
+                        matched[j] = true;
                         identical = true;
                         break;
                     }

@@ -78,10 +78,12 @@ namespace BrataRex.Data.Object
         public bool Add(System.Data.DataTable dtable)
         {
             bool bOk = true;
-            // HasStart is never set, so each call to Add(DataTable) opens another start element
-            // while GetXMLText closes only one.
+            // Only the first call to Add(DataTable) opens the start element that GetXMLText closes.
             if (!HasStart)
+            {
                 writer.WriteStartElement(startElement);
+                HasStart = true;
+            }
 
             foreach (System.Data.DataRow drow in dtable.Rows)
             {
@@ -102,9 +104,11 @@ namespace BrataRex.Data.Object
             if (!HasStop)
             {
                 // Closes the element opened in Add(DataTable); the writer is closed afterwards, so
-                // adding more rows later throws.
-                writer.WriteFullEndElement();
+                // adding more rows later throws, and a second call returns the same text.
+                if (HasStart)
+                    writer.WriteFullEndElement();
                 writer.Close();
+                HasStop = true;
             }
             return sw.ToString();
         }

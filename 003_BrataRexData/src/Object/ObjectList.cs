@@ -427,9 +427,9 @@ namespace BrataRex.Data.Object
                         newObject = new User();
                         Ok = ((User)newObject).Set(ChildNode);
                         break;
+                    // String entries are written as nothing and skipped.
                     case "STRING":
-                        Ok = true;
-                        break;
+                        continue;
                 }
                 if (Ok == true)
                 {

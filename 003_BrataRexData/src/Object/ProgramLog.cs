@@ -537,7 +537,7 @@ namespace BrataRex.Data.Object
                 if (code == EnumInfoMessage.INFO_GETCURVE.ToString())
                     return string.Format("{0}: {1}", LM.Text("Hämtar kurva"), message);
                 if (code == EnumInfoMessage.INFO_SAVECURVE.ToString())
-                    return string.Format("{0}: {1}", LM.Text("sparar tidkanal"), message);
+                    return string.Format("{0}: {1}", LM.Text("Sparar kurva"), message);
                 if (code == EnumInfoMessage.INFO_GETTRENDGROUPLIST.ToString())
                     return string.Format("{0}: {1}", LM.Text("Hämtar trendgrupp"), message);
                 if (code == EnumInfoMessage.INFO_SAVETRENDGROUPLIST.ToString())

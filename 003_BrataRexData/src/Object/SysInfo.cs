@@ -68,13 +68,11 @@ namespace BrataRex.Data.Object
         }
 
         /// <summary>
-        /// Object.Equals falls back to the overridden Equals, which is reference equality. That
-        /// makes the first test false for two distinct instances, so the name and ID comparison on
-        /// the last line is not reached for them.
+        /// A null operand equals only null; two instances are equal when name and ID are.
         /// </summary>
         public static bool operator == (SysInfo a, SysInfo b)
         {
-            if (System.Object.Equals(a , b) == false)
+            if (System.Object.ReferenceEquals(a, null) != System.Object.ReferenceEquals(b, null))
                 return false;
             if (System.Object.ReferenceEquals(a, b) == true)
                 return true;

@@ -154,8 +154,8 @@ namespace BrataRex.Data.Object
             }
             else if (prefix.ToUpper().EndsWith("KLOCKA"))
             {
-                // Uses a 12-hour clock ("hh"), so 14:05:09 gives "020509".
-                return WindowManager.GetCurrentServerTime().ToString("hhmmss");
+                // Uses a 24-hour clock ("HH"), so 14:05:09 gives "140509".
+                return WindowManager.GetCurrentServerTime().ToString("HHmmss");
             }
             else if (prefix.ToUpper().EndsWith("ÅR"))
             {

@@ -840,12 +840,12 @@ namespace BrataRex.Data.Object
                     return false;
                 if (Data1.Number != Data2.Number)
                     return false;
-                // If the delays differ and either one is null, the Contains call throws.
+                // A null delay differs from any text.
                 if (Data1.StartDelay != Data2.StartDelay)
                 {
                     string a;
                     string b;
-                    if (Data1.StartDelay.Contains(","))
+                    if (Data1.StartDelay != null && Data1.StartDelay.Contains(","))
                     {
                         string[] split = Data1.StartDelay.Split(',');
                         a = split[0];
@@ -855,7 +855,7 @@ namespace BrataRex.Data.Object
                         a = Data1.StartDelay;
                     }
 
-                    if (Data2.StartDelay.Contains(","))
+                    if (Data2.StartDelay != null && Data2.StartDelay.Contains(","))
                     {
                         string[] split = Data2.StartDelay.Split(',');
                         b = split[0];
@@ -872,7 +872,7 @@ namespace BrataRex.Data.Object
                 {
                     string a;
                     string b;
-                    if (Data1.StopDelay.Contains(","))
+                    if (Data1.StopDelay != null && Data1.StopDelay.Contains(","))
                     {
                         string[] split = Data1.StopDelay.Split(',');
                         a = split[0];
@@ -882,7 +882,7 @@ namespace BrataRex.Data.Object
                         a = Data1.StopDelay;
                     }
 
-                    if (Data2.StopDelay.Contains(","))
+                    if (Data2.StopDelay != null && Data2.StopDelay.Contains(","))
                     {
                         string[] split = Data2.StopDelay.Split(',');
                         b = split[0];

@@ -48,9 +48,10 @@ namespace BrataRex.Data.Object
                     case "Alarm":
                         obj = GetAlarm(node.Attributes);
                         break;
+                    // An unknown element name is skipped.
+                    default:
+                        continue;
                 }
-                // obj is not reset between nodes, so an unknown element name adds the previous
-                // object again, or null if none came before.
                 al.Add(obj);
             }
             return al;

@@ -69,20 +69,20 @@ namespace BrataRex.Data.TrendCurve
         }
 
         /// <summary>
-        /// The header is written with ", " between fields, not with Separator. The last trend point
-        /// is never written because the loop stops at Length - 1. Data is appended about every
-        /// thousand lines to keep the string short. Always returns true; I/O errors propagate to
-        /// the caller.
+        /// The header holds tableName, info, noPointsTable, noPoints and errCode, and each line a
+        /// point, with Separator between fields, as ReadExportFile reads them with ';'. Data is
+        /// appended about every thousand lines to keep the string short. Always returns true; I/O
+        /// errors propagate to the caller.
         /// </summary>
         public bool WriteExportFile(String FilePath, String Separator)
         {
             if ( System.IO.File.Exists(FilePath))
                 System.IO.File.Delete(FilePath);
-            System.IO.File.WriteAllText(FilePath, "tableName: " + tableName + ", noPointsTable: " + noPointsTable.ToString() +
-                ", noPoints: " + noPoints.ToString() + ", errCode: " + errCode + "\r\n");
+            System.IO.File.WriteAllText(FilePath, tableName + Separator + info + Separator + noPointsTable.ToString() +
+                Separator + noPoints.ToString() + Separator + errCode + "\r\n");
             String S = "";
             int Counter = 0;
-            for ( int i = 0; i < this.Trend.Length - 1; ++i)
+            for ( int i = 0; i < this.Trend.Length; ++i)
             {
                 S += this.Trend[i].X + Separator + this.Trend[i].Y + "\r\n";
                 if (Counter > 1000)
@@ -101,8 +101,8 @@ namespace BrataRex.Data.TrendCurve
         }
         /// <summary>
         /// Splits on ';' only. The header is used only when it has at least five fields, and field
-        /// 1 is skipped. Every line, including the first, is also read as a point, so a line
-        /// without ';' throws and makes the method return null.
+        /// 1 is skipped. Every line after the header is read as a point, so a line without ';'
+        /// throws and makes the method return null.
         /// </summary>
         public static TrendCurve ReadExportFile(String FileName)
         {
@@ -120,7 +120,7 @@ namespace BrataRex.Data.TrendCurve
                     TC.NoPoints = Convert.ToInt32(Separator[3]);
                     TC.ErrCode = Separator[4];
                 }
-                for ( int i = 0; i < Lines.Length; ++i )
+                for ( int i = 1; i < Lines.Length; ++i )
                 {
                     TrendPoint TP = new TrendPoint();
                     Separator = Lines[i].Split(new char[] { ';' });

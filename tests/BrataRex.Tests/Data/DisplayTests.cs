@@ -104,6 +104,7 @@ namespace BrataRex.Tests.Data
             SysInfo si = new SysInfo("V1,55,HW4");
             Assert.Equal(EnumHardwareType.MODULE_DI8, si.HardwareType);
             Assert.Equal("V1,55", si.ToString());
+            Assert.True(si == new SysInfo("V1,55") && si != null && (SysInfo)null == null);
 
             ObjectList list = Rows.Loaded();
             SysInfoValue2 alarmValue = new SysInfoValue2("V1B", (Base)list[0], 1);
@@ -112,6 +113,12 @@ namespace BrataRex.Tests.Data
             SysInfoValue2 constant = new SysInfoValue2("KTILL", null, "Start", true);
             Assert.Equal(new object[] { LM.Text("Konstant"), "1", "" }, new object[] { constant.ListName, constant.Value, constant.Status });
             Assert.Equal(Color.Transparent, new SysInfoValue2("", null, 3).Color);
+            string before = System.DateTime.Now.ToString("HHmmss");
+            Assert.Contains(SysInfoValue2.GetValue("KLOCKA"), new[] { before, System.DateTime.Now.ToString("HHmmss") });
+
+            // The AI has one alarm limit: the second and third read as not active.
+            AnalogIn ai = (AnalogIn)list[1];
+            Assert.Equal(new[] { "1", "0", "1", "0" }, new[] { ai.GetValueFromPrefix("A"), ai.GetValueFromPrefix("B"), ai.GetValueFromPrefix("iF"), ai.GetValueFromPrefix("K") });
 
             Assert.Equal("001", AddressFinder.GetCCUNumber("LS920 001-10-3"));
             List<Base> objects = AddressFinder.ConvertArrayListToListBase(list);

@@ -56,8 +56,10 @@ namespace BrataRex.Tests.Data
         [Fact]
         public void ModuleSlotsAreReadAndSorted()
         {
-            var slots = ModuleSlot.GetModuleSlotList("<MODULESYSTEM><SLOT MODULESLOT=\"2\"><M ModuleID=\"B2\" ModuleType=\"CPA 1\" ModbusID=\"12\"/>" +
-                "<M ModuleID=\"A1\" ModuleType=\"CDI 81\" ModbusID=\"11\" OI8=\"5\"/></SLOT></MODULESYSTEM>");
+            string system = "<MODULESYSTEM><SLOT MODULESLOT=\"2\"><M ModuleID=\"B2\" ModuleType=\"CPA 1\" ModbusID=\"12\"/>" +
+                "<M ModuleID=\"A1\" ModuleType=\"CDI 81\" ModbusID=\"11\" OI8=\"5\"/></SLOT></MODULESYSTEM>";
+            Assert.Single(ModuleSlot.GetModuleSlotList("<?xml version=\"1.0\"?>" + system));
+            var slots = ModuleSlot.GetModuleSlotList(system);
             ModuleSlot slot = Assert.Single(slots);
             Assert.Equal(2, slot.ModulSlotID);
             Assert.Equal(new[] { "A1", "B2" }, slot.ModuleList.Select(m => m.ModuleID));

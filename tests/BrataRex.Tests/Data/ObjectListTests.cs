@@ -30,6 +30,9 @@ namespace BrataRex.Tests.Data
             ObjectDynamicList back = new ObjectDynamicList();
             Assert.True(back.Init(xml));
             Assert.Equal(xml, back.ToXMLString());
+            ObjectList withStrings = new ObjectList();
+            Assert.True(withStrings.Init(list.ToXMLString().Replace("<OBJECTLIST>", "<OBJECTLIST><STRING />").Replace("</OBJECTLIST>", "<STRING /></OBJECTLIST>")));
+            Assert.Equal(list.ToXMLString(), withStrings.ToXMLString());
 
             DataTable events = Rows.Events();
             foreach (Base o in list)
@@ -53,12 +56,16 @@ namespace BrataRex.Tests.Data
             Assert.True(back.Init(groups.ToXMLString()));
             Assert.Equal(groups.ToXMLString(), back.ToXMLString());
             Assert.Equal("Hall", ((Group)back[1]).Name);
+            GroupList declared = new GroupList();
+            Assert.True(declared.Init("<?xml version=\"1.0\"?>" + groups.ToXMLString()));
+            Assert.Equal(2, declared.Count);
 
             XMLDataWriterObject writer = new XMLDataWriterObject("ObjectStatic");
-            Assert.True(writer.Add(Rows.AllTypes()));
+            Assert.True(writer.Add(Rows.AllTypes()) && writer.Add(Rows.Static(Rows.Obj(12, ObjectType.Alarm, "Lågt tryck", "1", "", "", "0", "NO"))));
             XMLDataReaderObject reader = new XMLDataReaderObject("ObjectStatic");
             reader.Init(writer.GetXMLText());
-            Alarm a = (Alarm)Assert.Single(reader.Get());
+            Assert.Equal(new[] { "1", "12" }, reader.Get().Cast<Alarm>().Select(x => x.ObjectID));
+            Alarm a = (Alarm)reader.Get()[0];
             Assert.Equal(new object[] { "1", "Högt tryck", "2", 5L, "NO", "LS920 001-10-1", 9 },
                 new object[] { a.ObjectID, a.AlarmText, a.AlarmClass, a.Delay, a.NONC, a.Address, a.SortIndexInGroup });
         }
@@ -98,6 +105,14 @@ namespace BrataRex.Tests.Data
             Assert.True(list.InitDynamic(one));
             Assert.True(list.HasError());
             Assert.True(((Indication)list[1]).CurrentValue);
+
+            // An unreadable AI status leaves the value and clears the calibration offset.
+            AnalogIn ai = (AnalogIn)Rows.Loaded()[1];
+            ai.CalibrationOffset = 2;
+            DynamicList bad = new DynamicList();
+            bad.Init(Rows.Dyn(Rows.Live(2, "70", status: "<STATUS>")));
+            Assert.True(ai.InitDynamic((DynamicList.Dynamic)bad[0]));
+            Assert.Equal(new[] { 70.0, 0 }, new[] { ai.CurrentValue, ai.CalibrationOffset });
 
             DynamicList swapped = new DynamicList();
             swapped.Init(Rows.Dyn(Rows.Live(2, "1"), Rows.Live(1, "1")));

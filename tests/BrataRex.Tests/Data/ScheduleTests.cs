@@ -29,6 +29,8 @@ namespace BrataRex.Tests.Data
             ts.TimePoints = new List<TimePoint> { Point(EnumDayType.Monday, "08:00", "17:00"), Point(EnumDayType.Helgdag, "10:00", "12:00") };
             var tsBack = TimeSchedule.Data.CreateFromXMLString(ts.GetXMLString());
             Assert.True(TimeSchedule.Data.Identical(ts, tsBack));
+            var noDelay = TimeSchedule.Data.CreateFromXMLString(ts.GetXMLString().Replace(" StartDelay=\"0\"", ""));
+            Assert.False(TimeSchedule.Data.Identical(noDelay, ts) || TimeSchedule.Data.Identical(ts, noDelay));
             Assert.Equal("Pump & Co", tsBack.Name);
             Assert.Equal(new[] { "Monday 08:00", "Helgdag 10:00" }, tsBack.TimePoints.Select(t => t.DayType + " " + t.StartTime));
 
@@ -39,6 +41,7 @@ namespace BrataRex.Tests.Data
             var dates = new List<DateSchedule> { new DateSchedule(new DateTime(2024, 12, 24), new DateTime(2024, 12, 26, 23, 0, 0), true, 1), new DateSchedule(new DateTime(2024, 7, 1), new DateTime(2024, 7, 31), false, 0.5) };
             var datesBack = DateSchedule.CreateFromXMLString(DateSchedule.GetXMLString(dates, "7"));
             Assert.True(DateSchedule.IdenticalList(dates, datesBack));
+            Assert.True(datesBack[0] != null && (DateSchedule)null == null);
             Assert.Equal(LM.Text("TILL"), datesBack[0].TimeScheduleText);
 
             var p = new RegulatorData.Parameters(new SysInfo("V1,10"), new SysInfo("V2,11"), new SysInfo("V3,12"), new SysInfo("")) { CCU = "1", Number = "2", UserID = "7" };
@@ -60,6 +63,12 @@ namespace BrataRex.Tests.Data
             var trendBack = TrendCurve.CreateFromXMLString(trend.GetXMLString());
             Assert.Equal(new[] { "21.5", "22" }, trendBack.Trend.Select(t => t.Y));
             Assert.Equal(2, trendBack.NoPoints);
+            string export = Path.GetTempFileName();
+            Assert.True(trend.WriteExportFile(export, ";"));
+            TrendCurve exported = TrendCurve.ReadExportFile(export);
+            File.Delete(export);
+            Assert.Equal("t55", exported.TableName);
+            Assert.Equal(new[] { "21.5", "22" }, exported.Trend.Select(t => t.Y));
             trendBack.RemovePointsOlderThen(new DateTime(2024, 3, 7, 10, 1, 0));
             Assert.Equal("22", trendBack.Trend.Single().Y);
         }

@@ -37,6 +37,15 @@ namespace BrataRex.Tests.Data
             Assert.Equal(order, string.Concat(list.Cast<Base>().Select(o => o.ObjectName)));
         }
 
+        [Fact]
+        public void AnAlarmOfTheSamePriorityAndIdComparesEqual()
+        {
+            IComparer prio = new SortObjectList(SortObjectListType.AlarmPrioAscending);
+            Alarm a = Alarm("1", true, false);
+            a.ObjectID = "5";
+            Assert.Equal(0, prio.Compare(a, a));
+        }
+
         [Theory]
         [InlineData(SortGroupListType.GroupIDAscending, "bca"), InlineData(SortGroupListType.GroupIDDescending, "acb")]
         [InlineData(SortGroupListType.GroupNameAscending, "acb"), InlineData(SortGroupListType.GroupNameDescending, "bca")]

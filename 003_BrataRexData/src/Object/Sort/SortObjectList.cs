@@ -149,8 +149,11 @@ namespace BrataRex.Data.Object.Sort
 					return 0;
 				}
 
-				// Equal numeric values with different text, such as "07" and "7", fall to the else
-				// branch. Then Compare(x,y) and Compare(y,x) both return 1.
+				// Equal numeric values with different text, such as "07" and "7", count as equal.
+				if(Convert.ToInt32(((Base)x).EventID) == Convert.ToInt32(((Base)y).EventID))
+				{
+					return 0;
+				}
 				if(Convert.ToInt32(((Base)x).EventID) < Convert.ToInt32(((Base)y).EventID))
 				{
 					if(sortType == SortObjectListType.EventIDAscending)
@@ -278,8 +281,9 @@ namespace BrataRex.Data.Object.Sort
 								
 				if(intPrio_X == intPrio_Y) 
 				{
-					// Ties within the same priority and class are broken by numeric ObjectID.
-					if(strAlarmClass_X == strAlarmClass_Y) 
+					// Ties within the same priority and class, or classes of the same rank, are
+					// broken by numeric ObjectID.
+					if(strAlarmClass_X == strAlarmClass_Y || (!AlarmClassXgeY(strAlarmClass_X,strAlarmClass_Y) && !AlarmClassXgeY(strAlarmClass_Y,strAlarmClass_X))) 
 					{
 						return ObjectIDSort(((Base)x).ObjectID,((Base)y).ObjectID);
 					}
@@ -316,10 +320,8 @@ namespace BrataRex.Data.Object.Sort
 		{
 			try 
 			{				
-				// Convert.ToInt32 is used, so IDs beyond the int range fail with OverflowException
-				// even though the result is long.
-				long iX = Convert.ToInt32(X);
-				long iY = Convert.ToInt32(Y);
+				long iX = Convert.ToInt64(X);
+				long iY = Convert.ToInt64(Y);
 
 				if(iX < iY) 
 				{
@@ -327,9 +329,8 @@ namespace BrataRex.Data.Object.Sort
 				}
 				else 
 				{
-					// Equal IDs return 1, not 0. The catches below also return 1 for unparsable or
-					// null IDs.
-					return 1;
+					// Equal IDs return 0. Unparsable or null IDs are compared as text below.
+					return iX == iY ? 0 : 1;
 				}
 			}
 			catch(OverflowException) 
@@ -341,9 +342,8 @@ namespace BrataRex.Data.Object.Sort
 			catch(FormatException) 
 			{
 			}	
-			// Vergleich 1 ist größer 
-			// ohne Werte egal
-			return 1;
+			// Vergleich als Text
+			return string.CompareOrdinal(X, Y);
 		}
 
 		/// <summary>
