@@ -85,7 +85,7 @@ namespace BrataRex.Communication.Server.WebService
         {
             if (SaveLogg)
             {
-                PrintMessage(DateTime.Now.ToString() + " Application Error: " + sender.ToString() + " : " + e.ToString() + "\r\n");
+                PrintMessage(DateTime.Now.ToString() + " Application Error: " + sender.ToString() + " : " + Server.GetLastError() + "\r\n");
             }
         }
 

@@ -8,6 +8,7 @@ namespace BrataRex.Communication.Server.WebService.DAL
     public class DALFactory
     {
         private static MySQL dalSingleton;
+        private static readonly object instanceLock = new object();
 
         private DALFactory()
         {
@@ -19,9 +20,12 @@ namespace BrataRex.Communication.Server.WebService.DAL
         /// </summary>
         public static IDAL GetInstance(string MapPath, string dataDBName, string dataServerHost, int dataPort, string trendDBName, string MelneniaRoot, int ObjectBufferLength)
         {
-            if (dalSingleton == null)
+            lock (instanceLock)
             {
-                dalSingleton = new MySQL(MapPath, dataDBName, dataServerHost, dataPort, trendDBName, MelneniaRoot, ObjectBufferLength);
+                if (dalSingleton == null)
+                {
+                    dalSingleton = new MySQL(MapPath, dataDBName, dataServerHost, dataPort, trendDBName, MelneniaRoot, ObjectBufferLength);
+                }
             }
 
             return dalSingleton;

@@ -383,6 +383,8 @@ namespace BrataRex.Communication.Server.WebService.DAL
         public List<BrataRex.Common.Structures.Statistics> GetStatistics(string szWhere)
         {
             string strSQL = "SELECT * FROM statistics";
+            if (szWhere.Length > 0)
+                strSQL += " WHERE " + szWhere;
             if (szWhere.Contains("{statdata}"))
             {
                 szWhere = szWhere.Replace("{statdata}", tableName.StaticTable);
@@ -1104,6 +1106,8 @@ namespace BrataRex.Communication.Server.WebService.DAL
             catch (Exception e)
             {
                 //# PROBLEM ADDING USER SETUP. 
+                this.lastError.SetErrorLog(EnumErrorMessage.InsertCommand, "UpdateUserGroup", e.Message);
+                return false;
             }
             return true;
         }

@@ -102,13 +102,14 @@ namespace BrataRex.Communication.Server.WebService.DAL
             {
 
                 System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(typeof(SQLTableName));
-                System.IO.Stream stream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                using (System.IO.Stream stream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                {
+                    SQLTableName serializationObject = (SQLTableName)s.Deserialize(stream);
 
-                SQLTableName serializationObject = (SQLTableName)s.Deserialize(stream);
+                    stream.Close();
 
-                stream.Close();
-
-                return serializationObject;
+                    return serializationObject;
+                }
             }
             catch
             {
@@ -125,11 +126,13 @@ namespace BrataRex.Communication.Server.WebService.DAL
             {
                 // FileMode.Create replaces any existing file, and FileShare.Read lets other
                 // readers open it while it is being written.
-                System.IO.Stream stream = new System.IO.FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
-                System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(typeof(SQLTableName));
+                using (System.IO.Stream stream = new System.IO.FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read))
+                {
+                    System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(typeof(SQLTableName));
 
-                s.Serialize(stream, this);
-                stream.Close();
+                    s.Serialize(stream, this);
+                    stream.Close();
+                }
 
                 return true;
             }

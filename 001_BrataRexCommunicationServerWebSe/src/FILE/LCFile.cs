@@ -99,6 +99,8 @@ namespace BrataRex.Communication.Server.WebService.FILE
                     }
                     else
                     {
+                        // The list is rebuilt at the next call.
+                        fileChanged = true;
                         return false;
                     }
                 }
@@ -392,7 +394,7 @@ namespace BrataRex.Communication.Server.WebService.FILE
                 filePath = filePath.Replace("%MelneniaRoot%", szMelneniaRoot);
                 FileName = filePath;
             }
-            else if (filePath[1] == ':')
+            else if (filePath.Length > 1 && filePath[1] == ':')
             {
                 FileName = filePath;
             }
@@ -448,7 +450,7 @@ namespace BrataRex.Communication.Server.WebService.FILE
                         String[] dirFile = filePath.Split('\\');
                         int dirLength = dirFile.Length;
                         String file = dirFile[dirLength - 1];
-                        unzipPath = filePath.Replace(file, "");
+                        unzipPath = filePath.Substring(0, filePath.Length - file.Length);
                     }
                     else
                     {

@@ -342,7 +342,16 @@ namespace BrataRex.Communication.Server.WebService.MySQL
                         if (driver.Connection.State != System.Data.ConnectionState.Open)
                         {
                             driver.Connection.ConnectionString = "Server=" + this.DATA_DB_SERVER + "; Port = " + this.DATA_DB_PORT + "; Database = " + this.DATA_DB_NAME + "; Uid =\"\" ; Pwd =\"\" ;";
-                            driver.Connection.Open();
+                            try
+                            {
+                                driver.Connection.Open();
+                            }
+                            catch (Exception)
+                            {
+                                // The slot is free again when its connection does not open.
+                                driver.Occupied = false;
+                                throw;
+                            }
                         }
                         executeConnection = driver.Connection;
                         // With slots one and two busy, the third is handed out and the mark

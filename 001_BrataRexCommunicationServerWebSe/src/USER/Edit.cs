@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Data;
 using System.Data.Odbc;
+using System.Runtime.CompilerServices;
 using BrataRex.Common;
 using BrataRex.Data.Object;
 
@@ -50,6 +51,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return (connection.State == ConnectionState.Open);
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public String CheckStatus()
         {
             if (!OpenDB())
@@ -85,7 +87,7 @@ namespace BrataRex.Communication.Server.WebService.USER
                 i += 1;
                 return i.ToString();
             }
-            return "";
+            return "1";
         }
 
         private String SaveObject(Int64 ObjectID, Int64 ObjectType, Int64 GruppID, Int64 AdresstypID, Boolean NoEvent, Boolean OOff, int SortNr)
@@ -158,6 +160,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public String CreateNewTimeSchedule(String Name, Int64 CCU, Int64 Number)
         {
             String newID = GetObjectIDTimeSchedule(CCU, Number);

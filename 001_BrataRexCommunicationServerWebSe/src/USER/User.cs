@@ -3,6 +3,7 @@ namespace BrataRex.Communication.Server.WebService.USER
     using System;
     using System.Data;
     using System.Data.Odbc;
+    using System.Runtime.CompilerServices;
     using BrataRex.Common.Functions;
     using BrataRex.Common.Structures;
     using BrataRex.Data.Object;
@@ -27,10 +28,13 @@ namespace BrataRex.Communication.Server.WebService.USER
 
         #region DB ACCESS STUFF
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void SetDBPath(string UserDBPath)
         {
             this.dBPath = UserDBPath;
             CloseUserDB();
+            // The next OpenUserDB makes the connection with the new path.
+            this.connection = null;
         }
 
         public ProgramLog LastError()
@@ -63,6 +67,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return (connection.State == ConnectionState.Open);
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public bool CloseUserDB()
         {
             if (this.connection == null)
@@ -72,6 +77,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return true;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public string CheckStatus()
         {
             if (!OpenUserDB())
@@ -113,13 +119,14 @@ namespace BrataRex.Communication.Server.WebService.USER
 
         #region USER
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public UserInformation LogOn(string username, string PassWord)
         {
             if ((username == "Utloggning - Avalon") || (username == "Utloggning - DHC"))
             {
                 if ((DateTime.Now - logoutuserTime) < tensek_timespan)
                 {
-                    if (logoutuser != null) 
+                    if (logoutuser != null && logoutuser.UserName == username && logoutuser.PassWord == PassWord) 
                         return logoutuser;
                 }
             }
@@ -192,6 +199,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public bool RemoveUserInformation(string UID)
         {
             // usethen behöver läsas om..
@@ -215,6 +223,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return RemoveUserGroupList(UID);	
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public UserInformation GetUserInformation(string UID, bool usergroup)
         {
             string query, name = "", surname = "", descr = "", mobilenr = "", fonenr = "", email = "", password = "", numcode = "", aksign = "", kkey = "", ktype = "";
@@ -322,6 +331,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return newID.ToString();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public string ConvertRegEditUser()
         {
             string returnval = "Adding : ";
@@ -332,7 +342,7 @@ namespace BrataRex.Communication.Server.WebService.USER
                 string pass, ackSign;
                 string istr;
 
-                if (i<9) 
+                if (i<10) 
                     istr = "0" + i.ToString();
                 else 
                     istr = i.ToString();
@@ -379,6 +389,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return returnval;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public string SaveUserInformation(UserInformation UInfo)
         {
             // usethen behöver läsas om..
@@ -498,6 +509,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return GetUserList("");
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public UserList GetUserList(string UGID)
         {
             if ((DateTime.Now - usetlistTime) < tensek_timespan)
@@ -560,6 +572,7 @@ namespace BrataRex.Communication.Server.WebService.USER
 
         #region USERGROUP
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public UserGroupInformation GetUserGroupInformation(string UGID)
         {
             string query;
@@ -676,6 +689,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return newID.ToString();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public bool RemoveUserGroupInformation(string UID)
         {
             if (!OpenUserDB()) return false; 
@@ -693,6 +707,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return true;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public string SaveUserGroupInformation(UserGroupInformation UGInfo)
         {	
             if (!OpenUserDB()) return "0"; 
@@ -815,6 +830,7 @@ namespace BrataRex.Communication.Server.WebService.USER
             return UGInfo.UserGroupID.ToString();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public UserGroupList GetUserGroupList(string UID)
         {
             string query;

@@ -107,6 +107,7 @@ namespace BrataRex.Tests.Service
         {
             Func<string, string> ids = w => String.Join(" ", Typed("GetStatistics", "Statistics", "Where", w).Select(s => (string)s.Element(Soap.Ns + "ObjectID")));
             Assert.Equal("102 103 202 203", ids(""));
+            Assert.Equal("103", ids("ObjectID=103"));
             Assert.Equal("202 203", ids("{statdata}.ParentID=2"));
             Assert.Equal("102 103 202", ids("{dyntable}.CurrentValue='1'"));
             XElement alarm = Typed("GetStatistics", "Statistics", "Where", "{statdata}.ObjectID=103").Single();

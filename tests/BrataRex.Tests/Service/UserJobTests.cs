@@ -12,8 +12,7 @@ namespace BrataRex.Tests.Service
     /// <summary>
     /// W19 to W21 through the service on the user database stand-in (sql/userdb.sql, fresh at each
     /// start). Every test removes what it adds, so the sample's next ids stay 5 (user) and 368 (group).
-    /// In the "Service" collection: the service shares one user DB connection among its requests, and
-    /// requests that open it at the same time can find it not yet open (LogOn then fails without error).
+    /// In the "Service" collection, one test after another, as they count on those ids.
     /// </summary>
     [Collection("Service")]
     public class UserJobTests
@@ -22,7 +21,7 @@ namespace BrataRex.Tests.Service
 
         static string[] Texts(XElement e, string name) { return e.Descendants(Soap.Ns + name).Select(x => (string)x).ToArray(); }
 
-        static XElement[] UserInfo(string uid, string name, string ackSign, params string[] groups)
+        internal static XElement[] UserInfo(string uid, string name, string ackSign, params string[] groups)
         {
             return new[] { E("UserID", uid), E("UserName", name), E("SurName", "Sur" + name), E("PassWord", "pw" + name), E("KType", "1"), E("AckSign", ackSign),
                 E("UserGroup", groups.Select(g => E("UserGroupInformation", E("UserGroupID", g)))) };
@@ -203,6 +202,8 @@ namespace BrataRex.Tests.Service
             User good = new User(), user = new User();
             good.SetDBPath(UserDB);
             Assert.Equal("OK", good.CheckStatus());
+            good.SetDBPath(missing);
+            Assert.EndsWith("(OdbcOpenError)", good.CheckStatus());
             user.SetDBPath(missing);
             Assert.EndsWith("(OdbcOpenError)", user.CheckStatus());
             Assert.Null(user.GetUserInformation("1", true));
