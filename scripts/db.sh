@@ -19,7 +19,7 @@ DATADIR=$RUN/mysql
 SOCK=$RUN/mysql.sock
 PIDFILE=$RUN/mysql.pid
 LOG=$RUN/mysql.log
-SQL=$ROOT/001_BrataRexCommunicationServerWebSe/sql
+SQL=$ROOT/BrataRex.Communication.Server.WebService/sql
 
 client() { mariadb --no-defaults --default-character-set=utf8mb4 --socket="$SOCK" -uroot "$@"; }
 running() { mariadb-admin --no-defaults --socket="$SOCK" -uroot ping >/dev/null 2>&1; }

@@ -2,7 +2,7 @@
 # Everything runs on 127.0.0.1 only.
 ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 RUN=${BRATAREX_RUN:-$ROOT/.run}          # databases, sockets, logs, the sample root (not tracked)
-WEBROOT=$ROOT/001_BrataRexCommunicationServerWebSe
+WEBROOT=$ROOT/BrataRex.Communication.Server.WebService
 DB_PORT=${BRATAREX_DB_PORT:-33061}       # MariaDB (data and trend databases)
 FCGI_PORT=${BRATAREX_FCGI_PORT:-9061}    # fastcgi-mono-server4
 WEB_PORT=${BRATAREX_WEB_PORT:-8061}      # nginx: http://127.0.0.1:$WEB_PORT/

@@ -2,7 +2,7 @@
 # Sets up the user database: builds the Access ODBC stand-in (stubs/accessodbc) into
 # $RUN/odbc/libaccessodbc.so, registers it as "Microsoft Access Driver (*.mdb)" in
 # $RUN/odbc/odbcinst.ini, and makes a fresh $RUN/userdb/UserDB.mdb (an SQLite file) from
-# 001_BrataRexCommunicationServerWebSe/sql/userdb.sql.
+# BrataRex.Communication.Server.WebService/sql/userdb.sql.
 # Run it, or source it to also get ODBCSYSINI exported. Every process that opens the user
 # database (the web host) needs ODBCSYSINI=$RUN/odbc in its environment.
 # Needs: gcc, unixodbc-dev, libsqliteodbc, sqlite3.
@@ -34,6 +34,6 @@ INI
 
 db="$RUN/userdb/UserDB.mdb"
 rm -f "$db" "$db-journal"
-sqlite3 -bail "$db" < "$ROOT/001_BrataRexCommunicationServerWebSe/sql/userdb.sql"
+sqlite3 -bail "$db" < "$ROOT/BrataRex.Communication.Server.WebService/sql/userdb.sql"
 echo "user database: $db"
 echo "export ODBCSYSINI=$RUN/odbc"

@@ -1,5 +1,5 @@
 -- Schema of the data database (bratarex_data) and the trend database (bratarex_trend) that
--- 001_BrataRexCommunicationServerWebSe/src/DAL/MySQL.cs reads and writes. MariaDB 10.11, run with
+-- BrataRex.Communication.Server.WebService/src/DAL/MySQL.cs reads and writes. MariaDB 10.11, run with
 -- lower_case_table_names=1 (the code names tables in several cases: STATDATA and statdata, ...).
 -- Loading this file drops and recreates both databases; sample.sql then fills them.
 --
