@@ -31,7 +31,7 @@ namespace BrataRex.Common
         public bool AlwaysHorizontal
         {
             get { return this.alwaysHorizontal; }
-            set { this.alwaysHorizontal = (bool)value; }
+            set { this.alwaysHorizontal = value; }
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace BrataRex.Common
                 this.Visible = true;
                 this.Dock = DockStyle.Fill;
                 // With c as owner, the window stays above c and is hidden and shown along with it.
-                floatForm.Show((IWin32Window)c);
+                floatForm.Show(c);
 
             }
             else if (floatForm.Visible)
@@ -87,7 +87,7 @@ namespace BrataRex.Common
             }
             else if (!floatForm.Visible)
             {
-                floatForm.Show((IWin32Window)c);
+                floatForm.Show(c);
             }
         }
 
