@@ -571,9 +571,7 @@ namespace BrataRex.Common.Functions
             else
                 searchPatternTemp = searchPattern.Substring(1, searchPattern.Length - 1);
 
-            GroupList filenames = new GroupList();
-            filenames = GetGroupOfFilesFromFolders(new string[] { path }, searchPatternTemp, true);
-            return filenames;
+            return GetGroupOfFilesFromFolders(new string[] { path }, searchPatternTemp, true);
         }
 
         private static GroupList GetGroupOfFilesFromFolders(string[] paths, string searchPattern, bool flag)
@@ -819,8 +817,7 @@ namespace BrataRex.Common.Functions
             {
                 return null;
             }
-            string res = e.Substring(i1, i2 - i1);
-            return res;
+            return e.Substring(i1, i2 - i1);
         }
 
         /// <summary>
@@ -852,7 +849,6 @@ namespace BrataRex.Common.Functions
                 string[] timeStrings = time.Split(':');
                 int h;
                 int m;
-                int sum;
                 if (timeStrings.Length == 2)
                 {
                     h = Convert.ToInt32(timeStrings[0]);
@@ -867,8 +863,7 @@ namespace BrataRex.Common.Functions
                         MessageBox.Show(errorMessage);
                         return returnValue;
                     }
-                    sum = h * 60 + m;
-                    return sum;
+                    return h * 60 + m;
                 }
                 else if (timeStrings.Length == 1)
                 {
@@ -893,8 +888,7 @@ namespace BrataRex.Common.Functions
                         return returnValue;
                     }
                     // An hour on its own counts as whole hours, so "7" gives 420.
-                    sum = h * 60;
-                    return sum;
+                    return h * 60;
                 }
             }
             catch (Exception)

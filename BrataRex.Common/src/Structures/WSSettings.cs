@@ -89,17 +89,14 @@ namespace BrataRex.Common.Structures
         {
             // GetValue returns the "" default when the value is missing but null when the key
             // itself is missing; a non-string value makes the cast throw.
-            string s = (string)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\System\\CurrentControlSet\\Services\\Melnenia", "Path", "");
-
-            return s;
+            return (string)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\System\\CurrentControlSet\\Services\\Melnenia", "Path", "");
         }
         // •Hämta Root från LC's inställningar i registret HKEY_LOCAL_MACHINE\SOFTWARE\MELNENIA\LCSERVER parametern MelneniaRoot 
         // •Hämta inställningar från Avalon.ini i katalogen Windows/System32 parametern MelneniaRoot=”Katalog”
 
         public static string GetMelneniaRootFromRegistry()
         {
-            string s = (string)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\MELNENIA\\LCSERVER", "MelneniaRoot", "");
-            return s;
+            return (string)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\MELNENIA\\LCSERVER", "MelneniaRoot", "");
         }
 
         // Licensnyckeln
