@@ -308,17 +308,17 @@ namespace BrataRex.Common.Functions
         {
             // The reader is opened before the trend-group check, and it is closed when that check
             // returns null.
-            TextReader T = new StreamReader(filePath, Encoding.Default);
+            TextReader reader = new StreamReader(filePath, Encoding.Default);
 
             // Hämtar inte filer från en trendGroup
             if (filePath.ToUpper().Contains("TRENDGROUPLIST"))
             {
-                T.Close();
+                reader.Close();
                 return null;
             }
 
-            string X = T.ReadToEnd();
-            T.Close();
+            string xml = reader.ReadToEnd();
+            reader.Close();
             int i1 = 0, i2 = 0;
             string s = null;
             string[] words;
@@ -329,17 +329,17 @@ namespace BrataRex.Common.Functions
                 // The method finds each "FILENAME" and takes the first quoted value before the
                 // next "/>". i1++ moves the search past the current match, so later matches are
                 // found.
-                i1 = X.IndexOf("FILENAME", i1);
+                i1 = xml.IndexOf("FILENAME", i1);
                 if (i1 < 0)
                 {
                     break;
                 }
-                i2 = X.IndexOf("/>", i1);
+                i2 = xml.IndexOf("/>", i1);
                 if (i2 < 0)
                 {
                     break;
                 }
-                s = X.Substring(i1, i2 - i1);
+                s = xml.Substring(i1, i2 - i1);
                 words = s.Split('"');
                 // words[1] is the text between the first pair of quotes. An entry with no quote
                 // would throw here.
@@ -353,17 +353,17 @@ namespace BrataRex.Common.Functions
 
         public static List<string> GetFilesFromXmlFile(string symbAddPath, string larmiaroot, string filePath)
         {
-            TextReader T = new StreamReader(filePath, Encoding.Default);
+            TextReader reader = new StreamReader(filePath, Encoding.Default);
 
             // Hämtar inte filer från en trendGroup
             if (filePath.ToUpper().Contains("TRENDGROUPLIST"))
             {
-                T.Close();
+                reader.Close();
                 return null;
             }
 
-            string X = T.ReadToEnd();
-            T.Close();
+            string xml = reader.ReadToEnd();
+            reader.Close();
             int i1 = 0, i2 = 0;
             string s = null;
             string[] words;
@@ -371,17 +371,17 @@ namespace BrataRex.Common.Functions
             string filename;
             while (i1 >= 0)
             {
-                i1 = X.IndexOf("FILENAME", i1);
+                i1 = xml.IndexOf("FILENAME", i1);
                 if (i1 < 0)
                 {
                     break;
                 }
-                i2 = X.IndexOf("/>", i1);
+                i2 = xml.IndexOf("/>", i1);
                 if (i2 < 0)
                 {
                     break;
                 }
-                s = X.Substring(i1, i2 - i1);
+                s = xml.Substring(i1, i2 - i1);
                 words = s.Split('"');
                 filename = symbAddPath + words[1];
                 res.Add(filename);
@@ -394,17 +394,17 @@ namespace BrataRex.Common.Functions
             {
                 // The search is for any "FE" text. Its first quoted value is kept only if it
                 // contains larmiaroot (case-insensitive), is a file URI, and exists on disk.
-                i1 = X.IndexOf("FE", i1);
+                i1 = xml.IndexOf("FE", i1);
                 if (i1 < 0)
                 {
                     break;
                 }
-                i2 = X.IndexOf("/>", i1);
+                i2 = xml.IndexOf("/>", i1);
                 if (i2 < 0)
                 {
                     break;
                 }
-                s = X.Substring(i1, i2 - i1);
+                s = xml.Substring(i1, i2 - i1);
                 words = s.Split('"');
                 filename = words[1];
                 try
@@ -574,7 +574,7 @@ namespace BrataRex.Common.Functions
             return GetGroupOfFilesFromFolders(new string[] { path }, searchPatternTemp, true);
         }
 
-        private static GroupList GetGroupOfFilesFromFolders(string[] paths, string searchPattern, bool flag)
+        private static GroupList GetGroupOfFilesFromFolders(string[] paths, string searchPattern, bool topLevel)
         {
             GroupList localGroupList = new GroupList();
 
@@ -617,7 +617,7 @@ namespace BrataRex.Common.Functions
                                 // At the top level, a non-empty subfolder result replaces the
                                 // list, so only the last non-empty top-level entry is kept. Deeper
                                 // levels add the nested list as a single item.
-                                if (flag)
+                                if (topLevel)
                                 {
                                     localGroupList = newLocalGroupList;
                                 }
@@ -692,7 +692,7 @@ namespace BrataRex.Common.Functions
                     continue;
                 }
 
-                TextReader T = new StreamReader(pathname, Encoding.Default);
+                TextReader reader = new StreamReader(pathname, Encoding.Default);
                 // The slice ends after "MELNENIA.GFD" (12 letters) plus the following backslash.
                 // A path without that folder gives index -1 + 13 = 12, so it cuts the first twelve
                 // characters.
@@ -700,8 +700,8 @@ namespace BrataRex.Common.Functions
                 i1 += 13;
                 string generalGFDPath = pathname.Substring(0, i1);
 
-                string X = T.ReadToEnd();
-                T.Close();
+                string xml = reader.ReadToEnd();
+                reader.Close();
                 List<string> resList = new List<string>();
 
                 int index = 0;
@@ -709,7 +709,7 @@ namespace BrataRex.Common.Functions
                 string g, p;
                 while (true)
                 {
-                    tagElement = GetXMLStringElement(X, "TG", ref index);
+                    tagElement = GetXMLStringElement(xml, "TG", ref index);
                     if (tagElement == null)
                     {
                         break;
@@ -734,7 +734,7 @@ namespace BrataRex.Common.Functions
                 index = 0;
                 while (true)
                 {
-                    tagElement = GetXMLStringElement(X, "PO", ref index);
+                    tagElement = GetXMLStringElement(xml, "PO", ref index);
                     if (tagElement == null)
                     {
                         break;

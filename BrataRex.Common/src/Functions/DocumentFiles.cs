@@ -54,10 +54,10 @@ namespace BrataRex.Common.Functions
         /// </summary>
         public List<string> GetFilesFromPictureNumber(string pictureXmlPath)
         {
-            string[] temp1 = pictureXmlPath.ToUpper().Split('\\');
-            if (temp1.Length > 1)
+            string[] pathParts = pictureXmlPath.ToUpper().Split('\\');
+            if (pathParts.Length > 1)
             {
-                string groupName = temp1[temp1.Length - 1];
+                string groupName = pathParts[pathParts.Length - 1];
                 // Example: "PICTURE 8" becomes " 8", which ToInt32 parses as 8 and formats as
                 // "008". A name that does not parse returns null.
                 string s = groupName.ToUpper().Replace("PICTURE", "");

@@ -34,17 +34,17 @@ namespace BrataRex.Common.Functions
         /// </summary>
         public static List<LCFileList> GetFilesFromXmlFile(string symbAddPath, string larmiaroot, string filePath)
         {
-            TextReader T = new StreamReader(filePath, System.Text.Encoding.Default);
+            TextReader reader = new StreamReader(filePath, System.Text.Encoding.Default);
 
             // Hämtar inte filer från en trendGroup
             if (filePath.ToUpper().Contains("TRENDGROUPLIST"))
             {
-                T.Close();
+                reader.Close();
                 return null;
             }
 
-            string X = T.ReadToEnd();
-            T.Close();
+            string xml = reader.ReadToEnd();
+            reader.Close();
             int i1 = 0, i2 = 0;
             string s = null;
             string[] words;
@@ -52,17 +52,17 @@ namespace BrataRex.Common.Functions
             string filename;
             while (i1 >= 0)
             {
-                i1 = X.IndexOf("FILENAME", i1);
+                i1 = xml.IndexOf("FILENAME", i1);
                 if (i1 < 0)
                 {
                     break;
                 }
-                i2 = X.IndexOf("/>", i1);
+                i2 = xml.IndexOf("/>", i1);
                 if (i2 < 0)
                 {
                     break;
                 }
-                s = X.Substring(i1, i2 - i1);
+                s = xml.Substring(i1, i2 - i1);
                 words = s.Split('"');
                 filename = symbAddPath + words[1];
                 res.Add(new LCFileList(filename, TypeOfFile.Symbol));
@@ -73,17 +73,17 @@ namespace BrataRex.Common.Functions
             i1 = 0; i2 = 0; s = null;
             while (i1 >= 0)
             {
-                i1 = X.IndexOf("FE", i1);
+                i1 = xml.IndexOf("FE", i1);
                 if (i1 < 0)
                 {
                     break;
                 }
-                i2 = X.IndexOf("/>", i1);
+                i2 = xml.IndexOf("/>", i1);
                 if (i2 < 0)
                 {
                     break;
                 }
-                s = X.Substring(i1, i2 - i1);
+                s = xml.Substring(i1, i2 - i1);
                 words = s.Split('"');
                 filename = words[1];
                 try
