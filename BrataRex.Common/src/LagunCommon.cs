@@ -834,7 +834,7 @@ namespace BrataRex.Common.Functions
                 // Se dessa tider som tidigare undantag Verksamhet
                 if (time == "00:00")
                 {
-                    return 1440;
+                    return Constant.Timeschedule.XSCALE_MAX;
                 }
             }
             // Retur värdet vid fel information
