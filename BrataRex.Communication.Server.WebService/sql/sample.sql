@@ -58,7 +58,7 @@ INSERT INTO statdata (ObjectID, PlantID, Name, ObjecttypeID, ParentID, Adress, S
   (202, 1, 'VS01-P1 Cirkulationspump', 4, 2, 'AVALON 002-20-1', 2, 0, 'DRIFT', 'STOPP', '0', 'NO');
 
 -- Regulator (10): GetProgramList reads Text1 = controller, Text2 = number; Regulator.Set reads
---   Text2 = controller and Text3 = number (see the report). Controller 1, number 1 here, so
+--   Text2 = controller and Text3 = number. Controller 1, number 1 here, so
 --   every reader agrees. Text4 measured value, Text5 set point, Text6..10 show values,
 --   Text11..14 hold / I-block / J-block / forced ("name,objectid"),
 --   Text15..22 outputs "name|min|max|iblock|jblock".

@@ -89,14 +89,12 @@ namespace BrataRex.Communication.Server.WebService
             return true;
         }
 
-        // W2
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public UserInformation LogOn()
         {
             return CheckLogOn();
         }
 
-        // W3
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string CheckStatus()
         {
@@ -111,7 +109,6 @@ namespace BrataRex.Communication.Server.WebService
             return INFO.ServerEnvironment.GetServerInfo();
         }
 
-        // W4
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetStaticInfo(string Where)
         {
@@ -136,7 +133,6 @@ namespace BrataRex.Communication.Server.WebService
             return list == null ? dal.LastError().GetXMLString() : list.ToXMLString();
         }
 
-        // W5
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public List<Statistics> GetStatistics(string Where)
         {
@@ -144,7 +140,6 @@ namespace BrataRex.Communication.Server.WebService
             return Answer(dal.GetStatistics(Where), dal.LastError());
         }
 
-        // W6
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetGroupList()
         {
@@ -160,7 +155,6 @@ namespace BrataRex.Communication.Server.WebService
             return Answer(dal.GetAreas(), dal.LastError());
         }
 
-        // W7
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetServerInformation()
         {
@@ -184,7 +178,6 @@ namespace BrataRex.Communication.Server.WebService
             return list == null ? dal.LastError().GetXMLString() : list.ToXMLString();
         }
 
-        // W8
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetProgramList(int ObjectType, int CCU)
         {
@@ -192,7 +185,6 @@ namespace BrataRex.Communication.Server.WebService
             return dal.GetProgramList(ObjectType, CCU);
         }
 
-        // W9
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetEventList(string Where, string Year, string From, string MaxReturn, bool Forward)
         {
@@ -201,7 +193,6 @@ namespace BrataRex.Communication.Server.WebService
             return list == null ? dal.LastError().GetXMLString() : list.ToXMLString();
         }
 
-        // W10
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetTimeschedule(string ObjectID)
         {
@@ -234,7 +225,6 @@ namespace BrataRex.Communication.Server.WebService
             return data == null ? dal.LastError().GetXMLString() : data.GetXMLString();
         }
 
-        // W11
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public List<CalendarDayData> GetCalendarYear(string Year)
         {
@@ -242,7 +232,6 @@ namespace BrataRex.Communication.Server.WebService
             return Answer(dal.GetCalendarYear(Year), dal.LastError());
         }
 
-        // W12
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public bool SetCommand(string ObjectID, string Command)
         {
@@ -250,7 +239,6 @@ namespace BrataRex.Communication.Server.WebService
             return Answer(dal.SetCommand(ObjectID, Command), dal.LastError());
         }
 
-        // W13
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public bool UpdateUserGroup()
         {
@@ -259,7 +247,7 @@ namespace BrataRex.Communication.Server.WebService
             return Answer(dal.UpdateUserGroup(users), dal.LastError());
         }
 
-        // W14: "" updates the pictures of all groups.
+        // "" updates the pictures of all groups.
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public bool UpdatePictureTable(string GroupID)
         {
@@ -267,7 +255,6 @@ namespace BrataRex.Communication.Server.WebService
             return Answer(GroupID.Length == 0 ? dal.UpdatePictureTable() : dal.UpdatePictureTable(GroupID), dal.LastError());
         }
 
-        // W15
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public List<LCFileInfo> GetFileList(string Command, string FileListXML, string GroupID)
         {
@@ -310,7 +297,6 @@ namespace BrataRex.Communication.Server.WebService
             return Answer(file.WriteFile(FilePath, Data, ExtractFile, ExtractPath), file.LastError());
         }
 
-        // W16
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetTrendGroupList(string GroupID)
         {
@@ -325,7 +311,6 @@ namespace BrataRex.Communication.Server.WebService
             return file.SaveTrendGroupList(GroupID, TrendGroupListXML);
         }
 
-        // W17
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetModuleConfiguration(string Command)
         {
@@ -347,7 +332,6 @@ namespace BrataRex.Communication.Server.WebService
             return file.SetCarbonCommand(Command);
         }
 
-        // W18
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public bool IsWriteActiveClients()
         {
@@ -376,7 +360,6 @@ namespace BrataRex.Communication.Server.WebService
             return file.ServerEnvironment();
         }
 
-        // W19
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public UserInformation GetUserInformation(string UID, bool UserGroup)
         {
@@ -412,7 +395,6 @@ namespace BrataRex.Communication.Server.WebService
             return user.ConvertRegEditUser();
         }
 
-        // W20
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string GetUserGroupInformation(string UGID)
         {
@@ -442,7 +424,6 @@ namespace BrataRex.Communication.Server.WebService
             return Answer(user.GetUserGroupList(UID), user.LastError());
         }
 
-        // W21
         [WebMethod(EnableSession = true), SoapHeader("Authentication")]
         public string CreateNewTimeSchedule(string Name, long CCU, long Number)
         {
