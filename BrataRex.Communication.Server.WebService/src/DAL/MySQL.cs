@@ -429,16 +429,16 @@ namespace BrataRex.Communication.Server.WebService.DAL
                     if (timeCheck.Length == 19) stat.TimeAlarm = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
 
                     timeCheck = objarray[2].ToString();
-                    if (timeCheck.ToString().Length == 19) stat.TimeNormal = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
+                    if (timeCheck.Length == 19) stat.TimeNormal = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
 
                     timeCheck = objarray[3].ToString();
-                    if (timeCheck.ToString().Length == 19) stat.TimeOn = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
+                    if (timeCheck.Length == 19) stat.TimeOn = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
                     
                     timeCheck = objarray[4].ToString();
-                    if (timeCheck.ToString().Length == 19) stat.TimeOff = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
+                    if (timeCheck.Length == 19) stat.TimeOff = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
 
                     timeCheck = objarray[5].ToString();
-                    if (timeCheck.ToString().Length == 19) stat.TimeReset = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
+                    if (timeCheck.Length == 19) stat.TimeReset = Convert.ToDateTime(timeCheck, BrataRex.Common.Language.SwedishCulture);
                     
                     stat.AlarmRunTime = Convert.ToInt32(objarray[6]);
                     stat.AlarmCounter = Convert.ToInt32(objarray[7]);
@@ -883,7 +883,7 @@ namespace BrataRex.Communication.Server.WebService.DAL
             strSQL = "INSERT INTO " + tableName.CommandTable + " (ObjectID,szCommand) VALUES ('" + Escape(ObjectID) + "','" + Escape(strCommand) + "')";
             if (InsertCommand(strSQL) == false)
             {
-                this.lastError.SetErrorLog(EnumErrorMessage.InsertCommand, "SetCommand", (string)(ObjectID + " " + strCommand));
+                this.lastError.SetErrorLog(EnumErrorMessage.InsertCommand, "SetCommand", ObjectID + " " + strCommand);
                 return false;
             }
             return true;
