@@ -975,8 +975,7 @@ namespace BrataRex.Communication.Server.WebService.DAL
                 return null;
             }
             object[] objarray = objDataSet.Tables[0].Rows[0].ItemArray;
-            BrataRex.Data.Object.TimeSchedule.Data data = BrataRex.Data.Object.TimeSchedule.Data.CreateFromXMLString(objarray[2].ToString());
-            return data;
+            return BrataRex.Data.Object.TimeSchedule.Data.CreateFromXMLString(objarray[2].ToString());
         }
 
         public BrataRex.Data.Object.Curve.Data GetCurve(string ObjectID)
@@ -1004,8 +1003,7 @@ namespace BrataRex.Communication.Server.WebService.DAL
                 return null;
             }
             object[] objarray = objDataSet.Tables[0].Rows[0].ItemArray;
-            List<DateSchedule> data = DateSchedule.CreateFromXMLString(objarray[3].ToString());
-            return data;
+            return DateSchedule.CreateFromXMLString(objarray[3].ToString());
         }
 
         public BrataRex.Data.Object.RegulatorData.Parameters GetRegulatorParam(string ObjectID)
@@ -1019,8 +1017,7 @@ namespace BrataRex.Communication.Server.WebService.DAL
                 return null;
             }
             object[] objarray = objDataSet.Tables[0].Rows[0].ItemArray;
-            BrataRex.Data.Object.RegulatorData.Parameters data = BrataRex.Data.Object.RegulatorData.Parameters.CreateFromXMLString(objarray[2].ToString());
-            return data;
+            return BrataRex.Data.Object.RegulatorData.Parameters.CreateFromXMLString(objarray[2].ToString());
         }
 
         private static string Escape(string value)
@@ -1222,8 +1219,7 @@ namespace BrataRex.Communication.Server.WebService.DAL
         private string GetPictureID(string FileName)
         {
             // räkna slasher
-            string Name = FileName;
-            string[] splits = Name.Split('\\');
+            string[] splits = FileName.Split('\\');
             int size = splits.Length;
             if (size < 2) return "";
             else

@@ -290,8 +290,7 @@ namespace BrataRex.Communication.Server.WebService.FILE
                     }
                 case "ZIPFILES":
                     {
-                        List<LCFileInfo> FilesList = LCFileInfo.GetGFDZIPFileList(szMelneniaRoot);
-                        return FilesList;
+                        return LCFileInfo.GetGFDZIPFileList(szMelneniaRoot);
                     }
             
             }
