@@ -668,7 +668,7 @@ namespace BrataRex.Communication.Server.WebService.DAL
 
         public string GetProgramList(int ObjectType, int CCU)
         {
-            if (ObjectType != 10 && ObjectType !=11 && ObjectType != 12) return "";
+            if (ObjectType != (int)BrataRex.Data.Enumerators.ObjectType.Regulator && ObjectType !=(int)BrataRex.Data.Enumerators.ObjectType.TimeSchedule && ObjectType != (int)BrataRex.Data.Enumerators.ObjectType.User) return "";
 
             string strSQL = "SELECT ObjectID, Text2 FROM " + tableName.StaticTable + " WHERE (ObjecttypeID = " + ObjectType + " AND Text1 = " + CCU + ") ORDER BY Text2";
             DataSet objDataSet = new DataSet("ListData");
@@ -1078,7 +1078,7 @@ namespace BrataRex.Communication.Server.WebService.DAL
                 this.lastError.SetErrorLog(EnumErrorMessage.InsertCommand, "UpdateUserGroup", sql);
                 return false;
             }
-            long USER_STATUS = 12;
+            long USER_STATUS = (long)BrataRex.Data.Enumerators.ObjectType.User;
             //# Add Users
             try
             {
