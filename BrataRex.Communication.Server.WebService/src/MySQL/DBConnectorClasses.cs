@@ -53,14 +53,14 @@ namespace BrataRex.Communication.Server.WebService.MySQL
     {
         object lockobj;
         List<ObjectDynamicBufferItem> buffer;
-        TimeSpan oneSekTimeSpan;
+        TimeSpan twoSecTimeSpan;
         int bufferLength;
         public ObjectDynamicBuffer(int BufferLength)
         {
             lockobj = new object();
             buffer = new List<ObjectDynamicBufferItem>();
             // Entries are fresh for two seconds.
-            oneSekTimeSpan = new TimeSpan(0, 0, 2);
+            twoSecTimeSpan = new TimeSpan(0, 0, 2);
             bufferLength = BufferLength;
         }
         /// <summary>
@@ -77,7 +77,7 @@ namespace BrataRex.Communication.Server.WebService.MySQL
                     {
                         // Stored at 10:00:00.0, a read at 10:00:01.9 hits and one at 10:00:02.0
                         // misses.
-                        if (DateTime.Now - dl.LastTime < this.oneSekTimeSpan)
+                        if (DateTime.Now - dl.LastTime < this.twoSecTimeSpan)
                         {
                             return dl.ObjectDynamicList;
                         }
@@ -178,13 +178,13 @@ namespace BrataRex.Communication.Server.WebService.MySQL
     {
         object lockobj;
         List<DynamicListBufferItem> buffer;
-        TimeSpan oneSekTimeSpan;
+        TimeSpan twoSecTimeSpan;
         int bufferLength;
         public DynamicListBuffer(int BufferLength)
         {
             lockobj = new object();
             buffer = new List<DynamicListBufferItem>();
-            oneSekTimeSpan = new TimeSpan(0, 0, 2);
+            twoSecTimeSpan = new TimeSpan(0, 0, 2);
             bufferLength = BufferLength;
         }
         public BrataRex.Data.Object.DynamicList GetObjects(string sql)
@@ -195,7 +195,7 @@ namespace BrataRex.Communication.Server.WebService.MySQL
                 {
                     if (dl.SQLstr == sql)
                     {
-                        if (DateTime.Now - dl.LastTime < this.oneSekTimeSpan)
+                        if (DateTime.Now - dl.LastTime < this.twoSecTimeSpan)
                         {
                             return dl.DynamicList;
                         }
