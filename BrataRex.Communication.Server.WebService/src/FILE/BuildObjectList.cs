@@ -21,18 +21,18 @@ namespace BrataRex.Communication.Server.WebService.FILE {
         /// </summary>
         public static string FixXML(string xml) {
             string ret;
-            string tt0;
-            string tt1;
-            string ret1;
+            string loNumbered;
+            string lcMarked;
+            string ampEscaped;
             string pattern;
 
             // This runs first so the '&lt;' and '&gt;' added further down are not escaped a second
             // time.
-            ret1 = System.Text.RegularExpressions.Regex.Replace(xml, "&", "&amp;");
+            ampEscaped = System.Text.RegularExpressions.Regex.Replace(xml, "&", "&amp;");
 
             // XML rejects an element that has the same attribute twice. Each LO is therefore
             // marked LOx here and then numbered per TL element below.
-            ret = System.Text.RegularExpressions.Regex.Replace(ret1, "LO=\"", "LOx=\"");
+            ret = System.Text.RegularExpressions.Regex.Replace(ampEscaped, "LO=\"", "LOx=\"");
 
             // add 1 to 8 to LOx for TL elements.
 
@@ -66,14 +66,14 @@ namespace BrataRex.Communication.Server.WebService.FILE {
                 }
             }
 
-            tt0 = new string(ray);
+            loNumbered = new string(ray);
 
             // LC is numbered the same way as LO above.
-            tt1 = System.Text.RegularExpressions.Regex.Replace(tt0, "LC=\"", "LCx=\"");
+            lcMarked = System.Text.RegularExpressions.Regex.Replace(loNumbered, "LC=\"", "LCx=\"");
 
             // add 1 to 8 to LCx for TL elements.
 
-            ray = tt1.ToCharArray();
+            ray = lcMarked.ToCharArray();
 
             for (int ii = 0; ii < ray.Length - 2; ii++) {
                 if (ray[ii] == '<' && ray[ii + 1] == 'T' && ray[ii + 2] == 'L') {
@@ -106,9 +106,9 @@ namespace BrataRex.Communication.Server.WebService.FILE {
             pattern = "=\"[^\"<]*[<]+[^\"]*\"";
             // Matches a whole attribute value that holds one or more '<'. For example, ="a<b"
             // becomes ="a&lt;b".
-            System.Text.RegularExpressions.Regex r4 = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.None);
+            System.Text.RegularExpressions.Regex ltRegex = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.None);
 
-            System.Text.RegularExpressions.MatchCollection mc = r4.Matches(ret);
+            System.Text.RegularExpressions.MatchCollection mc = ltRegex.Matches(ret);
 
             foreach (System.Text.RegularExpressions.Match match in mc) {
                 string MatchOld = match.Value;
@@ -120,9 +120,9 @@ namespace BrataRex.Communication.Server.WebService.FILE {
 
             // The same is done for '>': ="a>b" becomes ="a&gt;b".
             pattern = "=\"[^\">]*[>]+[^\"]*\"";
-            System.Text.RegularExpressions.Regex r5 = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.None);
+            System.Text.RegularExpressions.Regex gtRegex = new System.Text.RegularExpressions.Regex(pattern, System.Text.RegularExpressions.RegexOptions.None);
 
-            mc = r5.Matches(ret);
+            mc = gtRegex.Matches(ret);
 
             foreach (System.Text.RegularExpressions.Match match in mc) {
                 string MatchOld = match.Value;
