@@ -372,8 +372,8 @@ namespace BrataRex.Communication.Server.WebService.FILE
                 return "";
             }
             DirectoryInfo directoryInfo = new DirectoryInfo(Dir);
-            FileInfo[] di = directoryInfo.GetFiles(FileName);
-            foreach (FileInfo fileInfo in di)
+            FileInfo[] files = directoryInfo.GetFiles(FileName);
+            foreach (FileInfo fileInfo in files)
             {
                 FullName = fileInfo.FullName;
                 break;
