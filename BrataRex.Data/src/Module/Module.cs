@@ -86,7 +86,7 @@ namespace BrataRex.Data.Module
             }
             else if (moduleType.StartsWith("CDO 81"))
             {
-                return ((Settings.ColorScheme.Object.ColorListOffOn)Settings.ColorScheme.Object.Manoeuvre).OnColor;
+                return Settings.ColorScheme.Object.Manoeuvre.OnColor;
             }
             else if (moduleType.StartsWith("CAO 41"))
             {
@@ -94,7 +94,7 @@ namespace BrataRex.Data.Module
             }
             else if (moduleType.StartsWith("CAI 8"))
             {
-                return ((Settings.ColorScheme.Object.ColorListNormal)Settings.ColorScheme.Object.AnalogIn).NormalColor;
+                return Settings.ColorScheme.Object.AnalogIn.NormalColor;
             }
             else if (moduleType.StartsWith("CPA"))
             {

@@ -182,7 +182,7 @@ namespace BrataRex.Data.Object
         {
             acknowledgeColor = ColorScheme.Object.Alarm.AcknowledgeColor;
             alarmColor = ColorScheme.Object.Alarm.AlarmColor;
-            normalColor = ((ColorScheme.Object.ColorListNormal)ColorScheme.Object.Alarm).NormalColor;
+            normalColor = ColorScheme.Object.Alarm.NormalColor;
             this.Font = Settings.FontScheme.Object.Alarm;
         }
         #endregion

@@ -149,11 +149,10 @@ namespace BrataRex.Data.Object
 
         public AlarmModule()
         {
-            // Overrides the field defaults with the current colour scheme. The cast assumes the
-            // Alarm scheme is a ColorListNormal and throws InvalidCastException otherwise.
+            // Overrides the field defaults with the current colour scheme.
             acknowledgeColor = BrataRex.Settings.ColorScheme.Object.Alarm.AcknowledgeColor;
             alarmColor = BrataRex.Settings.ColorScheme.Object.Alarm.AlarmColor;
-            normalColor = ((BrataRex.Settings.ColorScheme.Object.ColorListNormal)BrataRex.Settings.ColorScheme.Object.Alarm).NormalColor;
+            normalColor = BrataRex.Settings.ColorScheme.Object.Alarm.NormalColor;
             Font = BrataRex.Settings.FontScheme.Object.Alarm;
         }
     }

@@ -34,7 +34,7 @@ namespace BrataRex.Data.Object
 
         private void SetSettingsScheme()
         {
-            normalColor = ((Settings.ColorScheme.Object.ColorListNormal)Settings.ColorScheme.Object.AnalogIn).NormalColor;
+            normalColor = Settings.ColorScheme.Object.AnalogIn.NormalColor;
             Font = Settings.FontScheme.Object.AnalogIn;
         }
         // Set status data

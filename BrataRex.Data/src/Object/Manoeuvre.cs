@@ -53,8 +53,8 @@ namespace BrataRex.Data.Object
         {
             objectTypeName = "Manöver";
             
-            offColor = ((ColorScheme.Object.ColorListOffOn)ColorScheme.Object.Manoeuvre).OffColor;
-            onColor  = ((ColorScheme.Object.ColorListOffOn)ColorScheme.Object.Manoeuvre).OnColor;
+            offColor = ColorScheme.Object.Manoeuvre.OffColor;
+            onColor  = ColorScheme.Object.Manoeuvre.OnColor;
 
             this.Font = FontScheme.Object.Manoeuvre;
 
@@ -67,8 +67,8 @@ namespace BrataRex.Data.Object
         {
            
 
-            offColor = ((ColorScheme.Object.ColorListOffOn)ColorScheme.Object.Manoeuvre).OffColor;
-            onColor = ((ColorScheme.Object.ColorListOffOn)ColorScheme.Object.Manoeuvre).OnColor;
+            offColor = ColorScheme.Object.Manoeuvre.OffColor;
+            onColor = ColorScheme.Object.Manoeuvre.OnColor;
 
             this.Font = FontScheme.Object.Manoeuvre;
 
@@ -938,7 +938,7 @@ namespace BrataRex.Data.Object
                         // Unacknowledged active alarm: the caller alternates position to blink
                         // between the alarm colour and the normal on/off colour; with blinking
                         // switched off the alarm colour is held steadily.
-                        if ((bool)position || !(bool)CommonSettingsProperties.Default.ActivateAlarmBlink)
+                        if ((bool)position || !CommonSettingsProperties.Default.ActivateAlarmBlink)
                         {
                             return alarmModule.AlarmColor;
                         }
@@ -960,7 +960,7 @@ namespace BrataRex.Data.Object
                         // An alarm that has cleared but is still unacknowledged blinks between the
                         // normal colour and the acknowledge colour, and shows the acknowledge
                         // colour steadily when blinking is off.
-                        if ((bool)position && (bool)CommonSettingsProperties.Default.ActivateAlarmBlink)
+                        if ((bool)position && CommonSettingsProperties.Default.ActivateAlarmBlink)
                         {
                             return CurrentColor();
                         }
