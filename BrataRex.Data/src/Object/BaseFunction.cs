@@ -115,7 +115,7 @@ namespace BrataRex.Data.Object
 				{
 					// Properties are looked up by name on the runtime type, so subclass properties
 					// are found as well.
-					PropertyInfo propertyInfo = this.GetType().GetProperty(property.PropertyName.ToString());
+					PropertyInfo propertyInfo = this.GetType().GetProperty(property.PropertyName);
 					if(propertyInfo == null) 
 					{
 						list.Add("");
@@ -150,7 +150,7 @@ namespace BrataRex.Data.Object
 			{
 				try
 				{
-					PropertyInfo propertyInfo = this.GetType().GetProperty(property.PropertyName.ToString());
+					PropertyInfo propertyInfo = this.GetType().GetProperty(property.PropertyName);
 					if (propertyInfo == null)
 					{
 						list.Add("");

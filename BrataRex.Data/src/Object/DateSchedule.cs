@@ -143,11 +143,8 @@ namespace BrataRex.Data.Object
         /// <returns></returns>
         public bool CompareDate(DateTime startDate, DateTime stopDate)
         {
-            // The fields are already DateTime, so these conversions copy them unchanged. The match
-            // needs exact equality, down to the tick.
-            DateTime dt1 = Convert.ToDateTime(this.startDate);
-            DateTime dt2 = Convert.ToDateTime(this.stopDate);
-            if (dt1 == startDate && dt2 == stopDate)
+            // The match needs exact equality, down to the tick.
+            if (this.startDate == startDate && this.stopDate == stopDate)
             {
                 return true;
             }

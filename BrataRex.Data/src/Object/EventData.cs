@@ -59,7 +59,7 @@ namespace BrataRex.Data.Object
                 bool ok = DateTime.TryParse(this.eventTime, out dt);
                 if (ok == true)
                 {
-                    return Functions.MakeFirstLetterUpper(System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.DayNames[(int)dt.DayOfWeek].ToString());
+                    return Functions.MakeFirstLetterUpper(System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.DayNames[(int)dt.DayOfWeek]);
                 }
                 else
                     return "";

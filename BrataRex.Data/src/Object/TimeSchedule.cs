@@ -812,7 +812,7 @@ namespace BrataRex.Data.Object
                 // outright, so a name or value containing any of those comes back unescaped in the
                 // returned string.
                 values = values.Replace("&amp;", "&").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&quot;", "");
-                return (values.ToString());
+                return values;
             }
 
             #region ICLONEABLE MEMBERS
