@@ -52,15 +52,14 @@ namespace BrataRex.Data.Module
                     if (moduleSlotAttribute.Count == 0)
                         return null;
                     //Write Module Slot ID
-                    ModuleSlot ms = new ModuleSlot();
+                    ModuleSlot modulSlot = new ModuleSlot();
                     // The slot ID is only read when MODULESLOT is the first attribute; otherwise
                     // it stays 0.
                     if (moduleSlotAttribute.Item(0).Name == "MODULESLOT")
-                        ms.ModulSlotID = System.Convert.ToInt32(moduleSlotAttribute.Item(0).Value);
+                        modulSlot.ModulSlotID = System.Convert.ToInt32(moduleSlotAttribute.Item(0).Value);
                     //Write Modules for ModuleSlot
                     XmlNodeList modulList = modulSlotNode.ChildNodes;
 
-                    ModuleSlot modulSlot = ms;
                     foreach (XmlNode module in modulList)
                     {
                         if (module.Attributes == null)

@@ -943,8 +943,7 @@ namespace BrataRex.Data.Object
                 // The state is stored before CurrentColor runs, so code that reads this.state
                 // during the colour lookup sees the new value.
                 this.state = state;
-                Color color = CurrentColor(state);          
-                return color;
+                return CurrentColor(state);
             }
 
         }     

@@ -122,8 +122,7 @@ namespace BrataRex.Data.Object
 					}
 					else 
 					{
-						object str = propertyInfo.GetValue(this, null);
-						list.Add(str);
+						list.Add(propertyInfo.GetValue(this, null));
 					}
 				}
 				catch(Exception) 

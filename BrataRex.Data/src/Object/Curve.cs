@@ -209,9 +209,7 @@ namespace BrataRex.Data.Object
 
     public override List<string> GetSysObjectList()
     {
-      List<string> list = new List<string>();
-
-      return list;
+      return new List<string>();
     }
     public override void SetSysObjects(List<Base> sysObjects)
     {

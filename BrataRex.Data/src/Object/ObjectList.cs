@@ -513,8 +513,7 @@ namespace BrataRex.Data.Object
         /// </summary>
         public static string SysInfoName(string Sys)
         {
-            int strLength = Sys.Length;
-            if (strLength == 0)
+            if (Sys.Length == 0)
                 return "";
 
             if (Sys.Contains(","))
@@ -531,13 +530,11 @@ namespace BrataRex.Data.Object
         /// </summary>
         public static string SysInfoObjectID(string Sys)
         {
-            int strLength = Sys.Length;
-            if (strLength == 0)
+            if (Sys.Length == 0)
                 return "";
             if (Sys.Contains(","))
             {
-                string[] temp = Sys.Split(',');
-                return temp[1];
+                return Sys.Split(',')[1];
             }
             return "";
         }

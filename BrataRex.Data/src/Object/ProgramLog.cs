@@ -439,8 +439,7 @@ namespace BrataRex.Data.Object
             {
                 try
                 {
-                    DateTime d = Convert.ToDateTime(eventTime);
-                    return d.ToString();
+                    return Convert.ToDateTime(eventTime).ToString();
                 }
                 catch (Exception) { }
                 return eventTime;

@@ -276,8 +276,7 @@ namespace BrataRex.Data.Object
                 // Convert.ToInt32 rounds half to even, so 0.5 becomes 0 and reads back as "1",
                 // while 1.5 becomes 2 and reads back as "0".
                 Int32 iVal = Convert.ToInt32(currentValue);
-                Double d = Convert.ToDouble(bi != Convert.ToBoolean(iVal));
-                return d.ToString();
+                return Convert.ToDouble(bi != Convert.ToBoolean(iVal)).ToString();
             }
             return StatusText();
         }
@@ -374,8 +373,7 @@ namespace BrataRex.Data.Object
         {
             if (Variables.ConnectedToAvalonServer)
             {
-                string s = String.Format(Language.DisplayNumberFormatInfoWithOutDigitGrouping, "{0:N0}", currentValue);
-                return s; 
+                return String.Format(Language.DisplayNumberFormatInfoWithOutDigitGrouping, "{0:N0}", currentValue);
             }
             else 
                 return LM.Text("N/A");

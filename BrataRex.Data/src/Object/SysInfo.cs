@@ -92,8 +92,7 @@ namespace BrataRex.Data.Object
         {
             this.name = "";
             this.objectID = "";
-            int length = Sys.Length;
-            if (length == 0)
+            if (Sys.Length == 0)
                 return;
             string[] strSplitt = Sys.Split(',');
             if (strSplitt.Length == 1)

@@ -139,18 +139,15 @@ namespace BrataRex.Data.Object
                 return "3.14";
             else if (prefix.ToUpper().EndsWith("SEK"))
             {
-                int value = WindowManager.GetCurrentServerTime().Second;
-                return value.ToString();
+                return WindowManager.GetCurrentServerTime().Second.ToString();
             }
             else if (prefix.ToUpper().EndsWith("MINUT"))
             {
-                int value = WindowManager.GetCurrentServerTime().Minute;
-                return value.ToString();
+                return WindowManager.GetCurrentServerTime().Minute.ToString();
             }
             else if (prefix.ToUpper().EndsWith("TIMME"))
             {
-                int value = WindowManager.GetCurrentServerTime().Hour;
-                return value.ToString();
+                return WindowManager.GetCurrentServerTime().Hour.ToString();
             }
             else if (prefix.ToUpper().EndsWith("KLOCKA"))
             {
@@ -163,8 +160,7 @@ namespace BrataRex.Data.Object
             }
             else if (prefix.ToUpper().EndsWith("MÅNAD"))
             {
-                int value = WindowManager.GetCurrentServerTime().Month;
-                return value.ToString();
+                return WindowManager.GetCurrentServerTime().Month.ToString();
             }
             else if (prefix.ToUpper().EndsWith("DAG") && !prefix.ToUpper().EndsWith("VDAG"))
             {

@@ -235,9 +235,8 @@ namespace BrataRex.Data.TrendCurve
 			{
                 if (value == null)
 					return;
-                TrendPoint[] A = value;
 				trend.Clear();
-				foreach (TrendPoint TP in A)
+				foreach (TrendPoint TP in value)
 				    trend.Add(TP);
 			}
 		}
