@@ -136,7 +136,7 @@ namespace BrataRex.Data.Object
                     long timeValue = Statistics.RunTime;
                     // Statistics.RunTime is in seconds, and one second is 10,000,000 TimeSpan
                     // ticks. A very large value overflows the long multiplication.
-                    TimeSpan ts = new TimeSpan(timeValue * 10000000);
+                    TimeSpan ts = new TimeSpan(timeValue * TimeSpan.TicksPerSecond);
 
                     // Hours come from TotalHours, so whole days are folded into the hour count.
                     // For example, 3725 s gives "1h 2min 5sek" and 90000 s gives "25h 0min 0sek".
@@ -156,7 +156,7 @@ namespace BrataRex.Data.Object
                     long timeValue = Statistics.AlarmRunTime;
                     // Same seconds-to-ticks conversion as RunTime, so the same overflow limit
                     // applies.
-                    TimeSpan ts = new TimeSpan(timeValue * 10000000);
+                    TimeSpan ts = new TimeSpan(timeValue * TimeSpan.TicksPerSecond);
 
                     return String.Format("{0}{1} {2}{3} {4}{5}", ((long)ts.TotalHours).ToString(), LM.Text("h"), ts.Minutes.ToString(), 
                                                                 LM.Text("min"), ts.Seconds.ToString(), LM.Text("sek"));
@@ -171,7 +171,7 @@ namespace BrataRex.Data.Object
             {
                 if (Statistics != null)
                 {
-                    long timeValue = Convert.ToInt64((Statistics.StatValue * 10000000));
+                    long timeValue = Convert.ToInt64((Statistics.StatValue * TimeSpan.TicksPerSecond));
                     TimeSpan ts = new TimeSpan(timeValue);
 
                     // The value is formatted with two decimals in the current culture.

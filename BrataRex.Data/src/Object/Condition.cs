@@ -36,8 +36,8 @@ namespace BrataRex.Data.Object
                     Number = Convert.ToInt32(o[i + 2]);
                     OutPut = o[i + 3].ToString();
 
-                    SysInfo[] si = new SysInfo[8];
-                    for (int j = 0; j < 8; j++)
+                    SysInfo[] si = new SysInfo[Constant.Condition.MAX_NUMBER_OF_INPUTS];
+                    for (int j = 0; j < Constant.Condition.MAX_NUMBER_OF_INPUTS; j++)
                     {
                         si[j] = new SysInfo();
                     }
@@ -118,8 +118,8 @@ namespace BrataRex.Data.Object
             {
                 // Always eight slots. The index comes from the child element name via AlphaToInt
                 // and must be 0-7, or the method throws.
-                SysInfo[] SysInfoList = new SysInfo[8];
-                for (int i = 0; i < 8; i++)
+                SysInfo[] SysInfoList = new SysInfo[Constant.Condition.MAX_NUMBER_OF_INPUTS];
+                for (int i = 0; i < Constant.Condition.MAX_NUMBER_OF_INPUTS; i++)
                 {
                     SysInfoList[i] = new SysInfo();
                 }

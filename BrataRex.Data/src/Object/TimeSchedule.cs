@@ -269,7 +269,7 @@ namespace BrataRex.Data.Object
                 get
                 {
                     timePoints.Clear();
-                    for (int i = 0; i < 14; i++)
+                    for (int i = 0; i < Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES; i++)
                     {
                         foreach (StartStopTime sst in days[i].Times)
                         {
@@ -289,7 +289,7 @@ namespace BrataRex.Data.Object
                 {
                     // Setting replaces all day lists; points whose day type falls outside 0-13 are
                     // dropped and only logged to the console.
-                    days = new Day[14]; for (int i = 0; i < 14; i++) { days[i] = new Day(); }
+                    days = new Day[Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES]; for (int i = 0; i < Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES; i++) { days[i] = new Day(); }
 
                     timePoints = value;
 
@@ -297,7 +297,7 @@ namespace BrataRex.Data.Object
                     {
                         int dta = (int)tp.DayType;
 
-                        if (dta < 14 && dta >= 0)
+                        if (dta < Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES && dta >= 0)
                         {
                             StartStopTime sst = new StartStopTime();
 
@@ -483,7 +483,7 @@ namespace BrataRex.Data.Object
 
                 public void AddTimes(StartStopTime time)
                 {
-                    if (times.Count < 4)
+                    if (times.Count < Constant.Timeschedule.MAX_NUMBER_OF_TIMES_IN_DAY)
                         times.Add(time);
                 }
             }
@@ -493,13 +493,13 @@ namespace BrataRex.Data.Object
             /// </summary>
             public Data()
             {
-                days = new Day[14];
-                for (int i = 0; i < 14; i++) { days[i] = new Day(); }
+                days = new Day[Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES];
+                for (int i = 0; i < Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES; i++) { days[i] = new Day(); }
             }
 
             public void ClearTimes()
             {
-                for (int i = 0; i < 14; i++) { days[i] = new Day(); }
+                for (int i = 0; i < Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES; i++) { days[i] = new Day(); }
             }
 
             /// <summary>
@@ -669,7 +669,7 @@ namespace BrataRex.Data.Object
             /// </summary>
             public void SortTimes()
             {
-                for (int i = 0; i < 14; i++)
+                for (int i = 0; i < Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES; i++)
                 {
                     List<StartStopDateTime> sortedList = new List<StartStopDateTime>();
 
@@ -769,7 +769,7 @@ namespace BrataRex.Data.Object
                 writer.WriteAttributeString("StartDelay", StartDelay);
                 writer.WriteAttributeString("StopDelay", StopDelay);
 
-                for (int i = 0; i < 14; i++)
+                for (int i = 0; i < Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES; i++)
                 {
 
                     //Kolla ifall någon del av dagens tider innehåller något värde
@@ -900,7 +900,7 @@ namespace BrataRex.Data.Object
                     if (Data1.ObjectID != Data2.ObjectID)
                         return false;//GetID could be 0
                 }
-                for (int i = 0; i < 14; i++)
+                for (int i = 0; i < Constant.Timeschedule.MAX_NUMBER_OF_DAYTYPES; i++)
                 {
                     // Assumes both Days arrays are non-null; a shorter array stops the loop once i
                     // passes its length.
@@ -910,7 +910,7 @@ namespace BrataRex.Data.Object
                         break;
                     // Loops over four slots to match the per-day cap in AddTimes; a day with more
                     // than four pairs has only its first four compared.
-                    for (int j = 0; j < 4; j++)
+                    for (int j = 0; j < Constant.Timeschedule.MAX_NUMBER_OF_TIMES_IN_DAY; j++)
                     {
                         if (Data1.Days[i].Times.Count != Data2.Days[i].Times.Count)
                             return false;

@@ -48,7 +48,7 @@ namespace BrataRex.Data.Object
         {
             // Column 3 holds the object type code; only codes 1 to 13 are accepted.
             ObjectType thisPoint = (ObjectType)Convert.ToInt32(o[3]);
-            if ((int)thisPoint > 13 || (int)thisPoint < 1)
+            if (thisPoint > ObjectType.String || thisPoint < ObjectType.Alarm)
                 return false;
             // Only Alarm rows produce an element; other valid types are skipped yet still count as
             // success.
