@@ -54,9 +54,9 @@ namespace BrataRex.Data.Object
         /// returns null when the string is empty or when the expected elements are missing. The
         /// calibration offset is reported through the out parameter and stays 0 unless found.
         /// </summary>
-        private AIAlarmLimit GetAIStatus(string szAlarmStatus, out double CalibrationOffset)
+        private AIAlarmLimit GetAIStatus(string szAlarmStatus, out double offset)
         {
-            CalibrationOffset = 0;
+            offset = 0;
             if (szAlarmStatus.Length == 0)
                 return null;
 
@@ -87,10 +87,10 @@ namespace BrataRex.Data.Object
 
             // The offset is read only from the last child of STATUS, and only when its first
             // attribute is named OFFSET.
-            XmlNode calibrationOffset = root.LastChild;
-            if (calibrationOffset != null && calibrationOffset.Name == "CALIBRATION" && calibrationOffset.Attributes != null && calibrationOffset.Attributes.Count > 0 && calibrationOffset.Attributes.Item(0).Name == "OFFSET")
+            XmlNode calibrationNode = root.LastChild;
+            if (calibrationNode != null && calibrationNode.Name == "CALIBRATION" && calibrationNode.Attributes != null && calibrationNode.Attributes.Count > 0 && calibrationNode.Attributes.Item(0).Name == "OFFSET")
             {
-                CalibrationOffset = Functions.StringToDouble(calibrationOffset.Attributes.Item(0).Value);
+                offset = Functions.StringToDouble(calibrationNode.Attributes.Item(0).Value);
             }
 
             AIAlarmLimit ai = new AIAlarmLimit();
@@ -814,10 +814,10 @@ namespace BrataRex.Data.Object
         /// Limits are appended, so the order in which they are added fixes their index everywhere
         /// else. Adding any limit also sets HasLimit.
         /// </summary>
-        public void AddAlarmLimit(AlarmLimitModule AlarmLimits)
+        public void AddAlarmLimit(AlarmLimitModule alarmLimit)
         {
             hasLimit = true;
-            this.AlarmLimits.Add(AlarmLimits);
+            this.AlarmLimits.Add(alarmLimit);
         }
 
         /// <summary>

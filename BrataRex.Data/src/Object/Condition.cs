@@ -89,27 +89,27 @@ namespace BrataRex.Data.Object
             if (Node.Attributes == null)
                 return false;
 
-            string Element, Data;
+            string attributeName, attributeValue;
             XmlAttributeCollection attrList = Node.Attributes;
 
             for (int i = 0; i < attrList.Count; i++)
             {
-                Element = attrList.Item(i).Name;
-                Data = attrList.Item(i).Value;
+                attributeName = attrList.Item(i).Name;
+                attributeValue = attrList.Item(i).Value;
 
-                switch (Element)
+                switch (attributeName)
                 {
                     case "CCU":
-                        CCUNumber = Convert.ToInt32(Data);
+                        CCUNumber = Convert.ToInt32(attributeValue);
                         break;
                     case "NR":
-                        Number = Convert.ToInt32(Data);
+                        Number = Convert.ToInt32(attributeValue);
                         break;
                     case "OUTPUT":
-                        OutPut = Data;
+                        OutPut = attributeValue;
                         break;
                     default:
-                        Set(Element, Data);
+                        Set(attributeName, attributeValue);
                         break;
                 }
             }
@@ -141,14 +141,14 @@ namespace BrataRex.Data.Object
 
                         // Only the first attribute of each input element is read, so SYSNR must be
                         // written first.
-                        Element = attributecollection.Item(0).Name;
-                        Data = attributecollection.Item(0).Value;
+                        attributeName = attributecollection.Item(0).Name;
+                        attributeValue = attributecollection.Item(0).Value;
 
-                        switch (Element)
+                        switch (attributeName)
                         {
                             case "SYSNR":
-                                SysInfoList[val].Name = ObjectList.SysInfoName(Data);
-                                SysInfoList[val].ObjectID = ObjectList.SysInfoObjectID(Data);
+                                SysInfoList[val].Name = ObjectList.SysInfoName(attributeValue);
+                                SysInfoList[val].ObjectID = ObjectList.SysInfoObjectID(attributeValue);
                                 break;
                         }
                     }

@@ -311,12 +311,12 @@ namespace BrataRex.Data.Object
         if (Data1.BPList.Count != Data2.BPList.Count) return false;
         for (int i = 0; i < Data1.BPList.Count; i++)
         {
-          double xData1 = Functions.StringToDouble(Data1.BPList[i].X);
-          double xData2 = Functions.StringToDouble(Data2.BPList[i].X);
-          if (Math.Abs(xData1-xData2)>0.001)return false;
-          xData1 = Functions.StringToDouble(Data1.BPList[i].Y);
-          xData2 = Functions.StringToDouble(Data2.BPList[i].Y);
-          if (Math.Abs(xData1 - xData2) > 0.001) return false;
+          double value1 = Functions.StringToDouble(Data1.BPList[i].X);
+          double value2 = Functions.StringToDouble(Data2.BPList[i].X);
+          if (Math.Abs(value1-value2)>0.001)return false;
+          value1 = Functions.StringToDouble(Data1.BPList[i].Y);
+          value2 = Functions.StringToDouble(Data2.BPList[i].Y);
+          if (Math.Abs(value1 - value2) > 0.001) return false;
         }
         return true;
       }

@@ -485,17 +485,17 @@ namespace BrataRex.Data.Object
                 {
                     string str = o[index + 15 + i].ToString();
                     char[] delimiter = { '|' };
-                    string[] timeArray = str.Split(delimiter);
+                    string[] outputParts = str.Split(delimiter);
 
-                    if (timeArray.Length >= 5)
+                    if (outputParts.Length >= 5)
                     {
                         Output output = new Output();
 
-                        output.Name = timeArray[0];
-                        output.MinLimit = new SysInfo(timeArray[1]);
-                        output.MaxLimit = new SysInfo(timeArray[2]);
-                        output.IBlock = new SysInfo(timeArray[3]);
-                        output.JBlock = new SysInfo(timeArray[4]);
+                        output.Name = outputParts[0];
+                        output.MinLimit = new SysInfo(outputParts[1]);
+                        output.MaxLimit = new SysInfo(outputParts[2]);
+                        output.IBlock = new SysInfo(outputParts[3]);
+                        output.JBlock = new SysInfo(outputParts[4]);
 
                         AddOutput(output);
                     }

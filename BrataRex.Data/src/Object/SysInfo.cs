@@ -106,7 +106,7 @@ namespace BrataRex.Data.Object
             {
                 this.name = strSplitt[0];
                 this.objectID = strSplitt[1];
-                this.hardwareType = this.SetHardWareType(strSplitt[2]);
+                this.hardwareType = this.ParseHardwareType(strSplitt[2]);
             }
         }
 
@@ -115,7 +115,7 @@ namespace BrataRex.Data.Object
         /// value. For example "HW4" gives MODULE_DI8. A non-digit in that position throws a
         /// FormatException.
         /// </summary>
-        Data.Enumerators.EnumHardwareType SetHardWareType(string str)
+        Data.Enumerators.EnumHardwareType ParseHardwareType(string str)
         {
             if (str.Length == 3 && str.Contains("HW"))
                 return (BrataRex.Data.Enumerators.EnumHardwareType)Convert.ToInt32(str.Substring(2, 1));

@@ -48,23 +48,23 @@ namespace BrataRex.Data.Object
             if (Node.Attributes == null)
                 return false;
 
-            string Element, Data;
+            string attributeName, attributeValue;
             XmlAttributeCollection attrList = Node.Attributes;
             for (int i = 0; i < attrList.Count; i++)
             {
-                Element = attrList.Item(i).Name;
-                Data = attrList.Item(i).Value;
+                attributeName = attrList.Item(i).Name;
+                attributeValue = attrList.Item(i).Value;
 
-                switch (Element)
+                switch (attributeName)
                 {
                     case "CCU":
-                        CCUNumber = Convert.ToInt32(Data);
+                        CCUNumber = Convert.ToInt32(attributeValue);
                         break;
                     case "NR":
-                        Number = Convert.ToInt32(Data);
+                        Number = Convert.ToInt32(attributeValue);
                         break;
                     default:
-                        Set(Element, Data);
+                        Set(attributeName, attributeValue);
                         break;
                 }
             }
@@ -563,38 +563,38 @@ namespace BrataRex.Data.Object
                     return null;
 
                 //Hämta noden extrakt variabler
-                string Element, Data;
+                string attributeName, attributeValue;
                 XmlAttributeCollection attrList = HelpNode.Attributes;
                 for (int a = 0; a < attrList.Count; a++)
                 {
-                    Element = attrList.Item(a).Name;
-                    Data = attrList.Item(a).Value;
+                    attributeName = attrList.Item(a).Name;
+                    attributeValue = attrList.Item(a).Value;
 
-                    switch (Element)
+                    switch (attributeName)
                     {
                         case "CCU":
-                            dataresult.CCU = Data;
+                            dataresult.CCU = attributeValue;
                             break;
                         case "Number":
-                            dataresult.Number = Data;
+                            dataresult.Number = attributeValue;
                             break;
                         case "ObjectID":
-                            dataresult.ObjectID = Data;
+                            dataresult.ObjectID = attributeValue;
                             break;
                         case "StartDelay":
-                            dataresult.StartDelay = Data;
+                            dataresult.StartDelay = attributeValue;
                             break;
                         case "StopDelay":
-                            dataresult.StopDelay = Data;
+                            dataresult.StopDelay = attributeValue;
                             break;
                         case "Name":
-                            dataresult.Name = Data;
+                            dataresult.Name = attributeValue;
                             // Reverses the escaping applied above; the XML parser has already
                             // decoded entities once, so this decodes them a second time.
                             dataresult.Name = dataresult.Name.Replace("&amp;", "&").Replace("&quot;", "\"").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&apos;", "'");
                             break;
                         case "UserID":
-                            dataresult.UserID = Data;
+                            dataresult.UserID = attributeValue;
                             break;
                         default:
                             break;
@@ -640,16 +640,16 @@ namespace BrataRex.Data.Object
                         StartStopTime sst = new StartStopTime();
                         for (int i = 0; i < attrListData.Count; i++)
                         {
-                            Element = attrListData.Item(i).Name;
-                            Data = attrListData.Item(i).Value;
+                            attributeName = attrListData.Item(i).Name;
+                            attributeValue = attrListData.Item(i).Value;
 
-                            switch (Element)
+                            switch (attributeName)
                             {
                                 case "Start":
-                                    sst.Start = Data;
+                                    sst.Start = attributeValue;
                                     break;
                                 case "Stop":
-                                    sst.Stop = Data;
+                                    sst.Stop = attributeValue;
                                     break;
                             }
                         }

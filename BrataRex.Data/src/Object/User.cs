@@ -38,15 +38,15 @@ namespace BrataRex.Data.Object
             if (Node.Attributes == null)
                 return false;
 
-            string Element, Data;
+            string attributeName, attributeValue;
             XmlAttributeCollection attrList = Node.Attributes;
             for (int i = 0; i < attrList.Count; i++)
             {
-                Element = attrList.Item(i).Name;
-                Data = attrList.Item(i).Value;
+                attributeName = attrList.Item(i).Name;
+                attributeValue = attrList.Item(i).Value;
 
                 // Every attribute goes to the base Set, since User has no fields of its own.
-                Set(Element, Data);
+                Set(attributeName, attributeValue);
             }
             return true;
         }

@@ -112,20 +112,20 @@ namespace BrataRex.Data.TrendCurve
             {
                 TrendCurve TC = new TrendCurve();
                 String [] Lines =  System.IO.File.ReadAllLines(FileName);
-                String[] Separator = Lines[0].Split(new char[] { ';' });
-                if ( Separator.Length >= 5 )
+                String[] Fields = Lines[0].Split(new char[] { ';' });
+                if ( Fields.Length >= 5 )
                 {
-                    TC.TableName = Separator[0];
-                    TC.NoPointsTable = Convert.ToInt32(Separator[2]);
-                    TC.NoPoints = Convert.ToInt32(Separator[3]);
-                    TC.ErrCode = Separator[4];
+                    TC.TableName = Fields[0];
+                    TC.NoPointsTable = Convert.ToInt32(Fields[2]);
+                    TC.NoPoints = Convert.ToInt32(Fields[3]);
+                    TC.ErrCode = Fields[4];
                 }
                 for ( int i = 1; i < Lines.Length; ++i )
                 {
                     TrendPoint TP = new TrendPoint();
-                    Separator = Lines[i].Split(new char[] { ';' });
-                    TP.X = Separator[0];
-                    TP.Y = Separator[1];
+                    Fields = Lines[i].Split(new char[] { ';' });
+                    TP.X = Fields[0];
+                    TP.Y = Fields[1];
                     TC.trend.Add(TP);
                 }
                 return TC;
