@@ -231,14 +231,14 @@ namespace BrataRex.Data.Object
                     // Converts a numeric class to a letter: "1" gives 65, which is 'A', and "3"
                     // gives 'C'. A class of "0" gives "0". Text that is not a number comes back as
                     // stored.
-                    int temp = Convert.ToInt32(alarmClass) + 64;
-                    if (temp == 64)
+                    int alarmClassInt = Convert.ToInt32(alarmClass) + 64;
+                    if (alarmClassInt == 64)
                     {
                         return "0";
                     }
                     else
                     {
-                        return ((char)temp).ToString();
+                        return ((char)alarmClassInt).ToString();
                     }
                 }
                 catch (Exception)

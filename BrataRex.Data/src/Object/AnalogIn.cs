@@ -113,23 +113,23 @@ namespace BrataRex.Data.Object
             }
             XmlNodeList nodeList = node.ChildNodes;
 
-            int ii = 0;
+            int limitIndex = 0;
             foreach (XmlNode alarmNode in nodeList)
             {
 
                 // Read XML for alarm status
-                ii = 0;
+                limitIndex = 0;
                 if (alarmNode.Name == "LIMIT1")
                 {
-                    ii = 0;
+                    limitIndex = 0;
                 }
                 else if (alarmNode.Name == "LIMIT2")
                 {
-                    ii = 1;
+                    limitIndex = 1;
                 }
                 else if (alarmNode.Name == "LIMIT3")
                 {
-                    ii = 2;
+                    limitIndex = 2;
                 }
 
                 //Store the attributes for this limit
@@ -144,11 +144,11 @@ namespace BrataRex.Data.Object
                     if (name == "ALARM")
                     {
                         // Only the exact text "1" counts as set. Any other value clears the flag.
-                        ai.Alarm[ii] = value == "1";
+                        ai.Alarm[limitIndex] = value == "1";
                     }
                     else if (name == "ACK")
                     {
-                        ai.Ack[ii] = value == "1";
+                        ai.Ack[limitIndex] = value == "1";
                     }
                 }
             }

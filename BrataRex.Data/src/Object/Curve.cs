@@ -370,13 +370,13 @@ namespace BrataRex.Data.Object
         {
           // Every child is read as a breakpoint without checking its name; a text or comment child
           // has null Attributes and throws here.
-          XmlAttributeCollection param2 = bpNode.Attributes;
+          XmlAttributeCollection bpAttributes = bpNode.Attributes;
           BreakPoint newBreakpoint = new BreakPoint();
           
-          for (int i = 0; i < param2.Count; i++)
+          for (int i = 0; i < bpAttributes.Count; i++)
           {
-            string name = param2.Item(i).Name;
-            string value = param2.Item(i).Value;
+            string name = bpAttributes.Item(i).Name;
+            string value = bpAttributes.Item(i).Value;
 
             if (name == "X") newBreakpoint.X = value;
             else if (name == "Y") newBreakpoint.Y = value;

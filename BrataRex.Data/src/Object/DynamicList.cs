@@ -143,7 +143,7 @@ namespace BrataRex.Data.Object
                 string key = null;
                 string value = null;
                 XmlAttributeCollection tempXmlAttributeCollection = ChildNode.Attributes;
-                Dynamic temp = new Dynamic();
+                Dynamic currentDynamic = new Dynamic();
                 int i;
                 for (i = 0; i < tempXmlAttributeCollection.Count; i++)
                 {
@@ -152,39 +152,39 @@ namespace BrataRex.Data.Object
                     switch (key)
                     {
                         case "OID":
-                            temp.ObjectID = value;
+                            currentDynamic.ObjectID = value;
                             break;
                         case "PID":
-                            temp.PlantID = value;
+                            currentDynamic.PlantID = value;
                             break;
                         case "CV":
-                            temp.CurrenValue = value;
+                            currentDynamic.CurrenValue = value;
                             break;
                         case "CVTIME":
-                            temp.ValueTimeStamp = value;
+                            currentDynamic.ValueTimeStamp = value;
                             break;
                         case "MAN":
                             // Accepts "True" or "False" in any case. Other text throws, and
                             // nothing here catches it.
-                            temp.Manuel = Convert.ToBoolean(value);
+                            currentDynamic.Manuel = Convert.ToBoolean(value);
                             break;
                         case "ALARM":
-                            temp.Alarm = Convert.ToBoolean(value);
+                            currentDynamic.Alarm = Convert.ToBoolean(value);
                             break;
                         case "ACK":
-                            temp.Ack = Convert.ToBoolean(value);
+                            currentDynamic.Ack = Convert.ToBoolean(value);
                             break;
                         case "ERRCODE":
-                            temp.ErrCode = Convert.ToInt32(value);
+                            currentDynamic.ErrCode = Convert.ToInt32(value);
                             break;
                         case "STATUS":
-                            temp.Status = value;
+                            currentDynamic.Status = value;
                             break;
                         default:
                             break;
                     }
                 }
-                this.Add(temp);                
+                this.Add(currentDynamic);                
             }           
             return true;
         }

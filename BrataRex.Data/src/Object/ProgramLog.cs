@@ -286,7 +286,7 @@ namespace BrataRex.Data.Object
         {
             // Parses a ProgramLogList string produced by the static GetXMLString into entries in
             // document order.
-            List<ProgramLog> posList = new List<ProgramLog>();
+            List<ProgramLog> logList = new List<ProgramLog>();
             ProgramLog programLog;
 
             XmlDocument doc = new XmlDocument();
@@ -349,10 +349,10 @@ namespace BrataRex.Data.Object
                         programLog.Message = val;
                 }
 
-                posList.Add(programLog);
+                logList.Add(programLog);
             }
 
-            return posList;
+            return logList;
         }
 
         /// <summary>

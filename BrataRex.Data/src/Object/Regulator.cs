@@ -670,18 +670,18 @@ namespace BrataRex.Data.Object
 				return false;
 			
 			writer.WriteStartElement("OUTPUTS");
-            int i2 = 0;
+            int outputIndex = 0;
             
             foreach (Output output in outputs)
 			{				
-				writer.WriteStartElement(ObjectList.IntToAlpha(i2));
+				writer.WriteStartElement(ObjectList.IntToAlpha(outputIndex));
 				writer.WriteAttributeString("NAME", output.Name);							
 				writer.WriteAttributeString("MIN", output.MinLimit.ToString());							
 				writer.WriteAttributeString("MAX", output.MaxLimit.ToString());							
                 writer.WriteAttributeString("IBLK", output.IBlock.ToString());
                 writer.WriteAttributeString("JBLK", output.JBlock.ToString());
 				writer.WriteEndElement();
-                i2++;
+                outputIndex++;
 			}						
 			writer.WriteEndElement();
 			writer.WriteEndElement();

@@ -548,23 +548,23 @@ namespace BrataRex.Data.Object
                 XMLDataFile.Load(stringReader);
 
                 //Hämta rotelementet		(Skickar in XMLData där)
-                XmlNode HelpNode = XMLDataFile.FirstChild;
+                XmlNode RootNode = XMLDataFile.FirstChild;
 
                 //Kontrollera ifall noden är av typen Element
-                if (HelpNode.NodeType != XmlNodeType.Element)
+                if (RootNode.NodeType != XmlNodeType.Element)
                     return null;
 
                 //Kontrollera ifall rotelementet heter TimeSchedule
-                if (HelpNode.Name != "TimeSchedule")
+                if (RootNode.Name != "TimeSchedule")
                     return null;
 
                 //Kontrollera ifall Noden HasAttributes
-                if (HelpNode.Attributes == null)
+                if (RootNode.Attributes == null)
                     return null;
 
                 //Hämta noden extrakt variabler
                 string attributeName, attributeValue;
-                XmlAttributeCollection attrList = HelpNode.Attributes;
+                XmlAttributeCollection attrList = RootNode.Attributes;
                 for (int a = 0; a < attrList.Count; a++)
                 {
                     attributeName = attrList.Item(a).Name;
@@ -602,10 +602,10 @@ namespace BrataRex.Data.Object
                 }
 
                 //Kontollera ifall noden har underelement
-                if (!HelpNode.HasChildNodes)
+                if (!RootNode.HasChildNodes)
                     return dataresult;
 
-                XmlNodeList nodelist = HelpNode.ChildNodes;
+                XmlNodeList nodelist = RootNode.ChildNodes;
 
                 // Any non-element child, unknown day name or empty day element makes the whole
                 // result null rather than skipping that child.
@@ -684,7 +684,7 @@ namespace BrataRex.Data.Object
                         DateTime stop;
                         DateTime.TryParse(days[i].Times[j].Stop, out stop);
 
-                        StartStopDateTime timpe = new StartStopDateTime(start, stop);
+                        StartStopDateTime pair = new StartStopDateTime(start, stop);
 
                         bool added = false;
 
@@ -695,8 +695,8 @@ namespace BrataRex.Data.Object
                         {
                             for (int k = 0; k < sortedList.Count; k++)
                             {
-                                TimeSpan diffStart = sortedList[k].Start - timpe.Start;
-                                TimeSpan diffStop = sortedList[k].Stop - timpe.Stop;
+                                TimeSpan diffStart = sortedList[k].Start - pair.Start;
+                                TimeSpan diffStop = sortedList[k].Stop - pair.Stop;
 
                                 if (diffStart.TotalMilliseconds == 0 && diffStop.TotalMilliseconds == 0)
                                 {
@@ -705,7 +705,7 @@ namespace BrataRex.Data.Object
                                 }
                                 else if (diffStart.TotalMilliseconds > 0)
                                 {
-                                    sortedList.Insert(k, timpe);
+                                    sortedList.Insert(k, pair);
                                     added = true;
                                     break;
                                 }
@@ -714,7 +714,7 @@ namespace BrataRex.Data.Object
 
                         if (added == false)
                         {
-                            sortedList.Add(timpe);
+                            sortedList.Add(pair);
                         }
                     }
 
