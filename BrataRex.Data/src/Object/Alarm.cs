@@ -87,11 +87,11 @@ namespace BrataRex.Data.Object
 
             string key = null;
             string value = null;
-            XmlAttributeCollection tempXmlAttributeCollection = Node.Attributes;
-            for (int i = 0; i < tempXmlAttributeCollection.Count; i++)
+            XmlAttributeCollection attributeCollection = Node.Attributes;
+            for (int i = 0; i < attributeCollection.Count; i++)
             {
-                key = tempXmlAttributeCollection.Item(i).Name;
-                value = tempXmlAttributeCollection.Item(i).Value;
+                key = attributeCollection.Item(i).Name;
+                value = attributeCollection.Item(i).Value;
                 switch (key)
                 {
                     case "ALTXT":

@@ -859,9 +859,9 @@ namespace BrataRex.Data.Object
                 {
                     // Only the last character is tested. Because of the "i" check above, "i5"
                     // gives true even though it ends in a digit.
-                    string temp = prefix.Substring(prefix.Length - 1, 1);
+                    string lastChar = prefix.Substring(prefix.Length - 1, 1);
 
-                    int value = Convert.ToInt32(Convert.ToChar(temp.ToUpper()));
+                    int value = Convert.ToInt32(Convert.ToChar(lastChar.ToUpper()));
 
                     if (value >= 65 && value <= 90)
                         return true;

@@ -160,7 +160,7 @@ namespace BrataRex.Data.Object
         /// <returns>a list of dateschedule</returns>
         public static List<DateSchedule> CreateFromXMLString(string XMLStr)
         {
-            List<DateSchedule> tempList = new List<DateSchedule>();
+            List<DateSchedule> dateSchedules = new List<DateSchedule>();
             XmlDocument xmldoc = new XmlDocument();
             // With no resolver, external DTDs and entities are not fetched while loading.
             xmldoc.XmlResolver = null;
@@ -172,17 +172,17 @@ namespace BrataRex.Data.Object
             XmlNode list = xmldoc.FirstChild;
             if (list.NodeType != XmlNodeType.Element)
             {                
-                return tempList;
+                return dateSchedules;
             }
             // A wrong root or a root with no children gives an empty list. A bad child gives null,
             // so callers must handle both.
             if (list.Name != "DateSchedule")
             {                
-                return tempList;
+                return dateSchedules;
             }
             if (!list.HasChildNodes)
             {                
-                return tempList;
+                return dateSchedules;
             }
             XmlNodeList dates = list.ChildNodes;
             foreach (XmlNode node in dates)
@@ -226,9 +226,9 @@ namespace BrataRex.Data.Object
                         return null;
                     }
                 }
-                tempList.Add(ds);
+                dateSchedules.Add(ds);
             }
-            return tempList;
+            return dateSchedules;
         }
 
         /// <summary>

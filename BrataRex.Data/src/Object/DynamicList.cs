@@ -142,13 +142,13 @@ namespace BrataRex.Data.Object
 
                 string key = null;
                 string value = null;
-                XmlAttributeCollection tempXmlAttributeCollection = ChildNode.Attributes;
+                XmlAttributeCollection attributeCollection = ChildNode.Attributes;
                 Dynamic currentDynamic = new Dynamic();
                 int i;
-                for (i = 0; i < tempXmlAttributeCollection.Count; i++)
+                for (i = 0; i < attributeCollection.Count; i++)
                 {
-                    key = tempXmlAttributeCollection.Item(i).Name;
-                    value = tempXmlAttributeCollection.Item(i).Value;
+                    key = attributeCollection.Item(i).Name;
+                    value = attributeCollection.Item(i).Value;
                     switch (key)
                     {
                         case "OID":

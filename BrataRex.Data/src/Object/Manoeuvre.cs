@@ -217,11 +217,11 @@ namespace BrataRex.Data.Object
             {
                 // Only the first child node is examined; an INDICATION element placed after any
                 // other child, including whitespace or a comment, is ignored.
-                XmlNode TempNode = Node.ChildNodes[0];
-                if (TempNode.Name == "INDICATION")
+                XmlNode firstChildNode = Node.ChildNodes[0];
+                if (firstChildNode.Name == "INDICATION")
                 {
                     // Finns inga attribut
-                    if (TempNode.Attributes == null)
+                    if (firstChildNode.Attributes == null)
                     {
                         // Returning here skips creating the modules, although the object's own
                         // attributes have already been applied.
@@ -237,7 +237,7 @@ namespace BrataRex.Data.Object
                     aModule.AlarmText = LM.Text("KONFLIKTLARM");
 
                     // skapa en attributlista
-                    attributeList = TempNode.Attributes;
+                    attributeList = firstChildNode.Attributes;
 
                     // gå igenom alla attributen
                     for (int n = 0; n < attributeList.Count; n++)
@@ -332,14 +332,14 @@ namespace BrataRex.Data.Object
                 return false;
             }
 
-            XmlDocument TempDoc = new XmlDocument();
-            TempDoc.XmlResolver = null;
-            StringReader TextReader = new StringReader(szManouvreStatus);
+            XmlDocument statusDoc = new XmlDocument();
+            statusDoc.XmlResolver = null;
+            StringReader statusReader = new StringReader(szManouvreStatus);
             // Malformed XML makes Load throw, which propagates to InitDynamic's caller.
-            TempDoc.Load(TextReader);
+            statusDoc.Load(statusReader);
 
             XmlNode stat;
-            stat = TempDoc.FirstChild;
+            stat = statusDoc.FirstChild;
             if (stat.NodeType != XmlNodeType.Element)
             {
                 return false;
