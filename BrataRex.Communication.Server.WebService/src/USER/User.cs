@@ -657,9 +657,7 @@ namespace BrataRex.Communication.Server.WebService.USER
                         return returnValue;
                     }
                     char a = 'A';
-                    int b = a;
-                    int c = b + area - 1;
-                    char d = (char)c;
+                    char d = (char)(a + area - 1);
                     returnValue.AddArea(d.ToString());
                 }
             }
@@ -812,8 +810,7 @@ namespace BrataRex.Communication.Server.WebService.USER
                     Row["UGID"] = UGInfo.UserGroupID;
                     char a = 'A';
                     char aa = UGInfo.Area[i][0];
-                    int c = a;
-                    c = aa - 65 + 1;
+                    int c = aa - a + 1;
                     Row["AreaID"] = c;
                     UserGroupAreasDS.Tables["UserGroupAreas"].Rows.Add(Row);	
                 }
