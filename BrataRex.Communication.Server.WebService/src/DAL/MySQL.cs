@@ -656,7 +656,6 @@ namespace BrataRex.Communication.Server.WebService.DAL
             CCUList ccuList = new CCUList();
             for (int i = 0; i < objDataSet.Tables[0].Rows.Count; i++)
             {
-                BrataRex.Common.TimeSchedule.Listitem item = new BrataRex.Common.TimeSchedule.Listitem();
                 object[] objarray = objDataSet.Tables[0].Rows[i].ItemArray;
                 long CCU = Convert.ToInt32(objarray[0]);
                 string description = objarray[1].ToString();
@@ -1048,22 +1047,18 @@ namespace BrataRex.Communication.Server.WebService.DAL
 
         private String CreateStatGroupSql(string GroupID, string PlantID, string Name, string ParentID)
         {
-            string sql;
-            sql = "REPLACE INTO STATGROUP (GroupID,PlantID,Name,ParentID) VALUES " +
+            return "REPLACE INTO STATGROUP (GroupID,PlantID,Name,ParentID) VALUES " +
                 "('" + Escape(GroupID) + "','" + Escape(PlantID) + "','" + Escape(Name) + "','" + Escape(ParentID) + "')";
-            return sql;
         }
 
         private String CreateStatDataSql(string ObjectID, string PlantID, string Name, long ObjecttypeID,
                                          string ParentID, string Adress, long SortNo, long LedNo)
         {
-            string sql;
-            sql = "REPLACE INTO STATDATA " +
+            return "REPLACE INTO STATDATA " +
                 "(ObjectID,PlantID,Name,ObjecttypeID,ParentID,Adress,SortNo,LedNo) VALUES " +
                 "('" + Escape(ObjectID) + "','" + Escape(PlantID) + "','" + Escape(Name) + "'," +
                 ObjecttypeID + ",'" + Escape(ParentID) + "','" + Escape(Adress) + "'," +
                 SortNo + "," + LedNo + ")";
-            return sql;
         }
 
         public bool UpdateUserGroup(UserList UL)
